@@ -19,7 +19,7 @@ public class GardavioLevelDots : MonoBehaviour {
 	[HideInInspector]
 	public  int[]         tris;
 	[HideInInspector]
-	public GardavioOneDot[] theDots;
+	public OneDot[] theDots;
 
 	public Material matForDots;
 
@@ -226,7 +226,7 @@ public class GardavioLevelDots : MonoBehaviour {
 		int vertCount = 4 * numDotsToShow;
 		int tiCount   = 6 * numDotsToShow;
 
-		theDots = new GardavioOneDot[numDotsToShow];
+		theDots = new OneDot[numDotsToShow];
 
 		if(verts == null || verts.Length != vertCount) {
 			verts = new Vector3[vertCount];

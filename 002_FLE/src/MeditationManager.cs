@@ -679,42 +679,40 @@ public class MeditationManager : MonoBehaviour {
 		bool bonus5Done = (PlayerPrefs.GetInt(MeUtils.PLAYER_PREF_BONUS5_DONE, 0) == 1) ? true : false;
 		bool bonus6Done = (PlayerPrefs.GetInt(MeUtils.PLAYER_PREF_BONUS6_DONE, 0) == 1) ? true : false;
 		// part4Done is just an alias of part3Done. Because of that, BONUS_ALL can only become
-		// ready through dev mode, while bonuses 1 to 6 open as soon as part 3 is done.
+		// ready through dev mode (as BONUS_BTN), while bonuses 1 to 6 open as soon as part 3 is done.
 		bool part4Done = part3Done;
 
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.PART_1] = true;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.PART_2] = (isDevModeOn || part1Done) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.PART_3] = (isDevModeOn || part2Done) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUSES_PURCHASE] = false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUSES_VIEW] = (isDevModeOn || part3Done) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_SOCIAL] = (isDevModeOn || part3Done) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE] = true;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_TWO] = (isDevModeOn || part1Done) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_THREE] = (isDevModeOn || part2Done) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.PURCHASE1] = false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.MOREAPPS] = (isDevModeOn || part3Done) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.REVIEW] = (isDevModeOn || part3Done) ? true : false;
 		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CREDITS] = (isDevModeOn || part3Done) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_MENU] = false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_ALL] = (isDevModeOn || ( part3Done && !part4Done )) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_1] = (isDevModeOn || part4Done ) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_2] = (isDevModeOn || part4Done ) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_3] = (isDevModeOn || part4Done ) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_4] = (isDevModeOn || part4Done ) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_5] = (isDevModeOn || part4Done ) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_6] = (isDevModeOn || part4Done ) ? true : false;
-		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_RESET] = false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_BTN] = (isDevModeOn || ( part3Done && !part4Done )) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_ONE] = (isDevModeOn || part4Done ) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_TWO] = (isDevModeOn || part4Done ) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_THREE] = (isDevModeOn || part4Done ) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_FOUR] = (isDevModeOn || part4Done ) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_FIVE] = (isDevModeOn || part4Done ) ? true : false;
+		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_SIX] = (isDevModeOn || part4Done ) ? true : false;
 
 
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.PART_1] = (part1Done) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.PART_2] = (part2Done) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.PART_3] = (part3Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE] = (part1Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_TWO] = (part2Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_THREE] = (part3Done) ? true : false;
 		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.CREDITS] = (creditsDone) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_SOCIAL] = socialDone;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUSES_VIEW] = (moreDone) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.REVIEW] = socialDone;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.MOREAPPS] = (moreDone) ? true : false;
 		// BONUS_ALL shows as finished only with the purchase recorded and bonuses 1 to 4 done.
 		// Bonuses 5 and 6 are not part of this check.
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_ALL] = (freeDone && bonus1Done && bonus2Done && bonus3Done && bonus4Done ) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_1] = (bonus1Done) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_2] = (bonus2Done) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_3] = (bonus3Done) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_4] = (bonus4Done) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_5] = (bonus5Done) ? true : false;
-		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_6] = (bonus6Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_BTN] = (freeDone && bonus1Done && bonus2Done && bonus3Done && bonus4Done ) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_ONE] = (bonus1Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_TWO] = (bonus2Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_THREE] = (bonus3Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_FOUR] = (bonus4Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_FIVE] = (bonus5Done) ? true : false;
+		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_SIX] = (bonus6Done) ? true : false;
 	}
 
 	public MeditationBase GetCurrentChapter() {
