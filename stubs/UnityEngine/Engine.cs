@@ -44,12 +44,30 @@ namespace UnityEngine {
 		}
 
 		internal static void Added(Component c) {
+			Serialized(c);
 			if (c is AudioSource) audioSources.Add((AudioSource)c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null) return;
 			if (loading) pendingAwake.Add(mb);
 			else TryAwake(mb);
 		}
+		/// <summary>As Unity's serializer does for a script in a scene: serialized fields (public or
+		/// [SerializeField]) that hold no value get an empty string, array or list, or a new instance of a
+		/// [Serializable] class.</summary>
+		static void Serialized(object o) {
+			if (!(o is MonoBehaviour)) return;
+			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(o) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(o, "");
+					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					else if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsSerializable && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(o, Activator.CreateInstance(ft));
+				}
+			}
+		}
+
 		static void TryAwake(MonoBehaviour mb) {
 			if (mb.awoken || mb.destroyed || !mb.gameObject.activeInHierarchy) return;
 			mb.awoken = true;

@@ -1,0 +1,289 @@
+// The app's scene, built in code: the objects, components and inspector values that the scripts read,
+// as the Unity scene held them. Program (the app's start) and the tests both build it here.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+public partial class AppScene {
+	public MeditationManager manager;
+	public MeMainGUI gui;
+
+	/// <summary>The chapters: key, display name, button handler, chapter type and visual.</summary>
+	static readonly string[] chapterKeys = { "Part1", "Part2", "Part3", "Bonus1", "Bonus2", "Bonus3", "Bonus4", "Bonus5", "Bonus6", "Credits" };
+
+	/// <summary>Builds the main scene on an empty engine; Awake runs once all of it is in place.</summary>
+	public static AppScene Build() {
+		AppScene scene = new AppScene();
+		Engine.LoadScene(scene.BuildObjects);
+		return scene;
+	}
+
+	static GameObject Make(string name, Transform parent) {
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		return go;
+	}
+	static T Make<T>(string name, Transform parent) where T : Component { return Make(name, parent).AddComponent<T>(); }
+	static Material Mat(string name) { Material m = new Material(Shader.Find(name)); m.name = name; return m; }
+
+	UIButton Button(string name, Transform parent, string method, string text) {
+		UIButton b = Make<UIButton>(name, parent);
+		b.gameObject.AddComponent<MeshRenderer>().material = Mat(name);
+		b.gameObject.AddComponent<BoxCollider>();
+		b.width = 128f;
+		b.height = 128f;
+		b.Text = text;
+		if (method != null) {
+			b.methodToInvoke = method;
+			b.scriptWithMethodToInvoke = gui;
+		}
+		return b;
+	}
+
+	void BuildObjects() {
+		GameObject holder = new GameObject("Main Script Holder");
+		manager = holder.AddComponent<MeditationManager>();
+		manager.currentAppVersion = "0.2";
+		GameObject guiGO = Make("GUI HD", holder.transform);
+		gui = guiGO.AddComponent<MeMainGUI>();
+		gui.desiredGuiRes = MeMainGUI.GUI_RES.HD;
+
+		manager.musicAudioSource = Make<AudioSource>("Music Source", holder.transform);
+		manager.voiceAudioSource = Make<AudioSource>("Voice Source", holder.transform);
+		manager.uiAudioSource = Make<AudioSource>("UI Source", holder.transform);
+		manager.uiAudioSourceButtonClick = Make<AudioSource>("UI Click Source", holder.transform);
+		manager.uiAudioSourceButtonClick.clip = (AudioClip)Resources.Load("ButtonClick");
+		manager.mainMenuButtonJingle = (AudioClip)Resources.Load("Jingle");
+
+		manager.cameraGUI = Make<Camera>("GUI Camera", null);
+		manager.cameraGUI.orthographic = true;
+		manager.cameraGUI.transform.position = new Vector3(0f, 0f, -20f);
+		manager.cameraMain = Make<Camera>("Main Camera", null);
+		manager.cameraMain.tag = "MainCamera";
+		manager.cameraMain.orthographic = false;
+		manager.cameraMain.transform.position = new Vector3(0f, 0f, -10f);
+		manager.cameraGardavio = Make<Camera>("Avatar Camera", null);
+		manager.cameraGardavio.orthographic = true;
+
+		GameObject plane = Make("Flat Plane", null);
+		plane.tag = "FlatPlane";
+		plane.AddComponent<MeshRenderer>().material = Mat("FlatPlane");
+
+		manager.explosionParticleRenderMaterial = Mat("ExplosionParticles");
+		manager.explodePlayButtonInRenderMaterial = Mat("PlayButtonIn");
+		manager.explodePlayToPauseRenderMaterial = Mat("PlayToPause");
+		manager.explodePlayToPauseShapeTexture = new Texture2D(16, 16);
+		manager._audioViewLineMaterial = Mat("AudioView");
+		manager.playfulParticleColor = Color.white;
+
+		manager.fillScreenFromMainMenuControl = Make<ExplodeToFullScreen>("Fill From Menu", null);
+		manager.fillScreenFromBackBtnControl = Make<ExplodeToFullScreen>("Fill From Back", null);
+		foreach (ExplodeToFullScreen fill in new ExplodeToFullScreen[] { manager.fillScreenFromMainMenuControl, manager.fillScreenFromBackBtnControl }) {
+			fill.renderMaterial = Mat("Fill");
+			fill.fillBackgroundMaterial = Mat("FillBackground");
+		}
+
+		// The EZ GUI root with its panels and controls.
+		GameObject uiRoot = Make("UI Root", null);
+		gui.uiRoot = uiRoot;
+		Transform ui = uiRoot.transform;
+		gui.mainMenuPanel = Make<UIBistateInteractivePanel>("Main Menu Panel", ui);
+		gui.meditationPanel = Make<UIBistateInteractivePanel>("Meditation Panel", ui);
+		gui.meditationTopPanel = Make<UIBistateInteractivePanel>("Meditation Top Panel", gui.meditationPanel.transform);
+		gui.meditationBottomPanel = Make<UIBistateInteractivePanel>("Meditation Bottom Panel", gui.meditationPanel.transform);
+		gui.meditationCenterPanel = Make<UIBistateInteractivePanel>("Meditation Center Panel", gui.meditationPanel.transform);
+		manager.highresMainMenuPanel = gui.mainMenuPanel.gameObject;
+		manager.highresMeditationMenuPanel = gui.meditationPanel.gameObject;
+
+		Transform menu = gui.mainMenuPanel.transform;
+		gui.mainMenuDragControl = Button("Menu Drag Control", ui, null, "");
+		manager.highresMainMenuDragControl = gui.mainMenuDragControl.gameObject;
+		gui.chapterSelectLeftButton = Button("Left", menu, "DoLeftChapterPressed", "<");
+		gui.chapterSelectRightButton = Button("Right", menu, "DoRightChapterPressed", ">");
+		gui.menuReviewButton = Button("Review", menu, "DoReviewPressed", "Review");
+		gui.menuMoreButton = Button("More", menu, "DoMorePressed", "More");
+		gui.menuCreditsButton = Button("Credits", menu, "DoChapterCreditsPressed", "Credits");
+		gui.menuRestoreButton = Button("Restore", menu, "DoRestorePressed", "Restore");
+		Button("Buy", menu, "DoBuyItPressed", "Buy");
+		gui.menuPanelBotLeft = Button("Menu Panel Bottom Left", menu, null, "");
+		gui.menuPanelBotRight = Button("Menu Panel Bottom Right", menu, null, "");
+		gui.menuPanelTopCenter = Button("Menu Panel Top Center", menu, null, "");
+		gui.menuPanelBannerTitle = Button("Title", menu, "DoResetEnabledMeditations", "Title");
+		gui.menuChapterSelectListBackdrop = Button("Chapter List Backdrop", menu, null, "");
+		gui.menuEndPlayfulModeButton = Button("End Playful", ui, "DoSecretPlayfulButton", "");
+		gui.menuChapterSelectList = Make<UIScrollList>("Chapter List", menu);
+
+		Transform med = gui.meditationPanel.transform;
+		gui.playButton = Button("Play", gui.meditationCenterPanel.transform, "DoPlayPressed", "Play");
+		gui.playButtonBackdrop = Button("Play Backdrop", gui.meditationCenterPanel.transform, null, "");
+		gui.pauseButton = Button("Pause", med, "DoPausePressed", "Pause");
+		gui.backButton = Button("Back", gui.meditationTopPanel.transform, "DoBackPressed", "Back");
+		gui.backButtonBackdrop = Button("Back Backdrop", gui.meditationTopPanel.transform, null, "");
+		Button("Restart", gui.meditationBottomPanel.transform, "DoRestartPressed", "Restart");
+		gui.meditationTimerButton = Button("Timer", gui.meditationBottomPanel.transform, null, "0:00");
+		gui.musicTitleButton = Button("Music Title", gui.meditationBottomPanel.transform, null, "");
+		gui.meditationLoadingButton = Button("Loading", ui, null, "Loading");
+
+		gui.selectionParticleSystem = Make<ParticleSystem>("Selection Particles", null);
+		gui.selectionParticleSystem.gameObject.AddComponent<Renderer>().material = Mat("SelectionParticles");
+
+		gui.gigisLevelDots = Make<GardavioLevelDots>("Level Dots", null);
+		gui.gigisLevelDots.matForDots = Mat("Dots");
+
+		BuildChapters();
+	}
+
+	void BuildChapters() {
+		Transform chapters = Make("Chapters", null).transform;
+		manager.menuReadyFastChapter = Chapter("menuReadyFastChapter", "Main Menu", chapters, null, "Menu_Music", typeof(MeMenuBackgroundAnim1), MeditationBase.MedEndMode.FIXED_DURATION);
+		manager.menuReadyFastChapter.maxMeditationLength = 100000f;
+
+		MeMainGUI.UI_BTN_TYPE[] types = {
+			MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE, MeMainGUI.UI_BTN_TYPE.CHAPTER_TWO, MeMainGUI.UI_BTN_TYPE.CHAPTER_THREE,
+			MeMainGUI.UI_BTN_TYPE.BONUS_ONE, MeMainGUI.UI_BTN_TYPE.BONUS_TWO, MeMainGUI.UI_BTN_TYPE.BONUS_THREE,
+			MeMainGUI.UI_BTN_TYPE.BONUS_FOUR, MeMainGUI.UI_BTN_TYPE.BONUS_FIVE, MeMainGUI.UI_BTN_TYPE.BONUS_SIX,
+			MeMainGUI.UI_BTN_TYPE.CREDITS };
+		Type[] visuals = { typeof(MeCircles1), typeof(MeVectors1), typeof(MeVisualParticles), typeof(MePlaneShader), typeof(MeCircles1),
+			typeof(MeVectors1), typeof(MeVisualParticles), typeof(MePlaneShader), typeof(MeCircles1), typeof(MeVisualCredits) };
+		string[] displays = { "Part 1", "Part 2", "Part 3", "Bonus 1", "Bonus 2", "Bonus 3", "Bonus 4", "Bonus 5", "Bonus 6", "Credits" };
+		Color[] colors = { new Color(0.9f, 0.5f, 0.2f), new Color(0.2f, 0.6f, 0.9f), new Color(0.5f, 0.9f, 0.3f), new Color(0.9f, 0.2f, 0.6f), new Color(0.6f, 0.3f, 0.9f) };
+
+		Transform templates = Make("List Templates", null).transform;
+		templates.gameObject.SetActive(false);
+		List<UIChapterSelectData> entries = new List<UIChapterSelectData>();
+		MeditationBase[] made = new MeditationBase[chapterKeys.Length];
+		for (int i = 0; i < chapterKeys.Length; i++) {
+			string key = chapterKeys[i];
+			string objName = "chapter" + key;
+			made[i] = Chapter(objName, displays[i], chapters, new string[] { key + "_Voice_A", key + "_Voice_B" }, key + "_Music", visuals[i], MeditationBase.MedEndMode.DEFAULT);
+
+			UIChapterSelectData data = new UIChapterSelectData();
+			data.orderPreference = i + 1;
+			data.displayPref = i == 0 ? UIChapterSelectData.SelectPreference.HIGH : UIChapterSelectData.SelectPreference.NORMAL;
+			data.menuState = MeditationManager.MainMenuState.MAIN_MENU;
+			data.chapterType = types[i];
+			data.methodToInvoke = key == "Credits" ? "DoChapterCreditsPressed" : "DoChapter" + key + "Pressed";
+			data.showInChapterMenu = key != "Credits";
+			data.particleShapeFileName = key;
+			data.particleShapeTexture = new Texture2D(16, 16);
+			data.explosionParticleColor = colors[i % colors.Length];
+			data.initialChapterColor = colors[(i + 2) % colors.Length];
+			UIListItemContainer item = Make<UIListItemContainer>("Item " + key, templates);
+			Button(key, item.transform, null, displays[i]);
+			data.listItemTemplate = item;
+			entries.Add(data);
+		}
+		manager.chapterPart1 = made[0]; manager.chapterPart2 = made[1]; manager.chapterPart3 = made[2];
+		manager.chapterBonus1 = made[3]; manager.chapterBonus2 = made[4]; manager.chapterBonus3 = made[5];
+		manager.chapterBonus4 = made[6]; manager.chapterBonus5 = made[7]; manager.chapterBonus6 = made[8];
+		manager.chapterCredits = made[9];
+		manager.uiChapterSelections = entries.ToArray();
+	}
+
+	MeditationBase Chapter(string objName, string display, Transform parent, string[] voices, string music, Type visualType, MeditationBase.MedEndMode endMode) {
+		GameObject go = Make(objName, parent);
+		MeditationBase chapter = (MeditationBase)go.AddComponent(visualType == typeof(MeVisualCredits) ? typeof(MeditationCredits) : typeof(MeditationBase));
+		chapter.nameDisplay = display;
+		chapter.myEndMode = endMode;
+		if (voices != null) {
+			MeVoiceTrack track = Make<MeVoiceTrack>(objName + " Voice", go.transform);
+			track.segments = new MeVoiceSegment[voices.Length];
+			for (int i = 0; i < voices.Length; i++) {
+				track.segments[i] = new MeVoiceSegment();
+				track.segments[i].audioFileName = voices[i];
+				track.segments[i].preDelayTime = 0.5f;
+			}
+			chapter.voiceTracks = new MeVoiceTrack[] { track };
+			chapter.voiceTrackDefault = track;
+		}
+		MeMusicBase musicPart = Make<MeMusicBase>(objName + " Music", go.transform);
+		musicPart.audioFileName = music;
+		chapter.musicDefault = musicPart;
+		MeVisualBase visual = (MeVisualBase)Make(objName + " Visual", go.transform).AddComponent(visualType);
+		chapter.visualDefault = visual;
+		ConfigureVisual(visual);
+		if (visual is MeVisualCredits) {
+			MeVisualCredits credits = (MeVisualCredits)visual;
+			credits.uiCreditsPanelHD = Make<UIBistateInteractivePanel>("Credits Panel", gui.uiRoot.transform);
+			Transform panel = credits.uiCreditsPanelHD.transform;
+			Button("Website", panel, "DoWebsitePressed", "Website");
+			Button("Website Virginia Pilot", panel, "DoWebsiteVirginiaPilotPressed", "Virginia Pilot");
+			Button("Website Jimmy Gelhar", panel, "DoWebsiteJimmyGelharPressed", "Jimmy Gelhar");
+			Button("Website Kevin Macleod", panel, "DoWebsiteKevinMacleodPressed", "Kevin Macleod");
+			Button("Website Dan OConnor", panel, "DoWebsiteDanOConnorPressed", "Dan O'Connor");
+			Button("Feedback", panel, "DoSendFeedbackEmail", "Feedback");
+			((MeditationCredits)chapter).creditsVisual = visual;
+		}
+		return chapter;
+	}
+
+	// ---- what the host does with the scene ----
+
+	/// <summary>Runs frames of 1/60 s for the given time.</summary>
+	public void Run(float seconds) {
+		int frames = Math.Max(1, (int)Math.Round(seconds * 60f));
+		for (int i = 0; i < frames; i++) Engine.Frame(1f / 60f);
+	}
+
+	/// <summary>The active EZ GUI control of that name, preferring one that is showing.</summary>
+	public EZControlBase Control(string name) {
+		EZControlBase found = null;
+		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(EZControlBase))) {
+			EZControlBase c = (EZControlBase)o;
+			if (c.name != name) continue;
+			if (IsShowing(c)) return c;
+			if (found == null) found = c;
+		}
+		return found;
+	}
+
+	/// <summary>A control shows when it is active, not hidden, and no panel above it is hidden.</summary>
+	public static bool IsShowing(EZControlBase c) {
+		if (!c.gameObject.activeInHierarchy || c.IsHidden()) return false;
+		for (Transform t = c.transform.parent; t != null; t = t.parent) {
+			UIBistateInteractivePanel p = t.GetComponent<UIBistateInteractivePanel>();
+			if (p != null && !p.IsShowing) return false;
+			EZControlBase owner = t.GetComponent<EZControlBase>();
+			if (owner != null && owner.IsHidden()) return false;
+		}
+		return true;
+	}
+
+	/// <summary>A tap on the named control; false (with an error line) when there is none showing.</summary>
+	public bool Click(string name) {
+		EZControlBase c = Control(name);
+		if (c == null || !IsShowing(c)) {
+			Console.WriteLine("ERROR: no control named '" + name + "' is showing");
+			return false;
+		}
+		c.Tap();
+		return true;
+	}
+
+	public bool Drag(string name, Vector3 from, Vector3 to) {
+		EZControlBase c = Control(name);
+		if (c == null || !IsShowing(c)) {
+			Console.WriteLine("ERROR: no control named '" + name + "' is showing");
+			return false;
+		}
+		c.Drag(from, to);
+		return true;
+	}
+
+	/// <summary>The controls now showing with their text, the current chapter and its time, the selection.</summary>
+	public string Screen() {
+		StringBuilder sb = new StringBuilder();
+		sb.AppendLine("Controls showing:");
+		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(EZControlBase))) {
+			EZControlBase c = (EZControlBase)o;
+			if (!IsShowing(c) || c is UIListItemContainer) continue;
+			sb.AppendLine("  " + c.name + (string.IsNullOrEmpty(c.Text) ? "" : " [" + c.Text + "]"));
+		}
+		MeditationBase cur = manager.GetCurrentChapter();
+		sb.AppendLine("Current chapter: " + (cur == null ? "none" : cur.name + " at " + cur.timeCurrent.ToString("0.00") + " s" + (cur.isPaused ? " (paused)" : "")));
+		UIChapterSelectData sel = manager.curUIChapterSelection;
+		sb.Append("Selected chapter: " + (sel == null ? "none" : sel.chapterType.ToString()));
+		return sb.ToString();
+	}
+}
