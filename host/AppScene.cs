@@ -66,6 +66,9 @@ public partial class AppScene {
 		manager.cameraGardavio = Make<Camera>("Avatar Camera", null);
 		manager.cameraGardavio.orthographic = true;
 
+		lbNormalizedPositioning perspective = Make<lbNormalizedPositioning>("TestResolutionIndependentPerspective", null);
+		perspective.myCamera = manager.cameraMain;
+
 		GameObject plane = Make("Flat Plane", null);
 		plane.tag = "FlatPlane";
 		plane.AddComponent<MeshRenderer>().material = Mat("FlatPlane");
@@ -97,7 +100,7 @@ public partial class AppScene {
 		manager.highresMeditationMenuPanel = gui.meditationPanel.gameObject;
 
 		Transform menu = gui.mainMenuPanel.transform;
-		gui.mainMenuDragControl = Button("Menu Drag Control", ui, null, "");
+		gui.mainMenuDragControl = Button("Menu Drag Control", menu, null, "");
 		manager.highresMainMenuDragControl = gui.mainMenuDragControl.gameObject;
 		gui.chapterSelectLeftButton = Button("Left", menu, "DoLeftChapterPressed", "<");
 		gui.chapterSelectRightButton = Button("Right", menu, "DoRightChapterPressed", ">");
@@ -182,29 +185,47 @@ public partial class AppScene {
 	}
 
 	MeditationBase Chapter(string objName, string display, Transform parent, string[] voices, string music, Type visualType, MeditationBase.MedEndMode endMode) {
-		GameObject go = Make(objName, parent);
-		MeditationBase chapter = (MeditationBase)go.AddComponent(visualType == typeof(MeVisualCredits) ? typeof(MeditationCredits) : typeof(MeditationBase));
-		chapter.nameDisplay = display;
-		chapter.myEndMode = endMode;
+		// The parts are made before the chapter's own object, so their Start runs before the chapter's.
+		List<Transform> parts = new List<Transform>();
+		MeVoiceTrack track = null;
 		if (voices != null) {
-			MeVoiceTrack track = Make<MeVoiceTrack>(objName + " Voice", go.transform);
+			track = Make<MeVoiceTrack>(objName + " Voice", null);
 			track.segments = new MeVoiceSegment[voices.Length];
 			for (int i = 0; i < voices.Length; i++) {
 				track.segments[i] = new MeVoiceSegment();
 				track.segments[i].audioFileName = voices[i];
 				track.segments[i].preDelayTime = 0.5f;
 			}
+			parts.Add(track.transform);
+		}
+		MeMusicBase musicPart = Make<MeMusicBase>(objName + " Music", null);
+		musicPart.audioFileName = music;
+		parts.Add(musicPart.transform);
+		MeVisualBase visual = (MeVisualBase)Make(objName + " Visual", null).AddComponent(visualType);
+		ConfigureVisual(visual);
+		parts.Add(visual.transform);
+		MeVisualBase creditsVisual = null;
+		if (visual is MeVisualCredits) {
+			// The credits chapter drives its credits panel beside a default visual of its own.
+			creditsVisual = visual;
+			visual = (MeVisualBase)Make(objName + " Default Visual", null).AddComponent(typeof(MeCircles1));
+			ConfigureVisual(visual);
+			parts.Add(visual.transform);
+		}
+
+		GameObject go = Make(objName, parent);
+		foreach (Transform part in parts) part.parent = go.transform;
+		MeditationBase chapter = (MeditationBase)go.AddComponent(creditsVisual != null ? typeof(MeditationCredits) : typeof(MeditationBase));
+		chapter.nameDisplay = display;
+		chapter.myEndMode = endMode;
+		if (track != null) {
 			chapter.voiceTracks = new MeVoiceTrack[] { track };
 			chapter.voiceTrackDefault = track;
 		}
-		MeMusicBase musicPart = Make<MeMusicBase>(objName + " Music", go.transform);
-		musicPart.audioFileName = music;
 		chapter.musicDefault = musicPart;
-		MeVisualBase visual = (MeVisualBase)Make(objName + " Visual", go.transform).AddComponent(visualType);
 		chapter.visualDefault = visual;
-		ConfigureVisual(visual);
-		if (visual is MeVisualCredits) {
-			MeVisualCredits credits = (MeVisualCredits)visual;
+		if (creditsVisual != null) {
+			MeVisualCredits credits = (MeVisualCredits)creditsVisual;
 			credits.uiCreditsPanelHD = Make<UIBistateInteractivePanel>("Credits Panel", gui.uiRoot.transform);
 			Transform panel = credits.uiCreditsPanelHD.transform;
 			Button("Website", panel, "DoWebsitePressed", "Website");
@@ -213,7 +234,7 @@ public partial class AppScene {
 			Button("Website Kevin Macleod", panel, "DoWebsiteKevinMacleodPressed", "Kevin Macleod");
 			Button("Website Dan OConnor", panel, "DoWebsiteDanOConnorPressed", "Dan O'Connor");
 			Button("Feedback", panel, "DoSendFeedbackEmail", "Feedback");
-			((MeditationCredits)chapter).creditsVisual = visual;
+			((MeditationCredits)chapter).creditsVisual = creditsVisual;
 		}
 		return chapter;
 	}
@@ -221,13 +242,13 @@ public partial class AppScene {
 	// ---- what the host does with the scene ----
 
 	/// <summary>Runs frames of 1/60 s for the given time.</summary>
-	public void Run(float seconds) {
+	public static void Run(float seconds) {
 		int frames = Math.Max(1, (int)Math.Round(seconds * 60f));
 		for (int i = 0; i < frames; i++) Engine.Frame(1f / 60f);
 	}
 
 	/// <summary>The active EZ GUI control of that name, preferring one that is showing.</summary>
-	public EZControlBase Control(string name) {
+	public static EZControlBase Control(string name) {
 		EZControlBase found = null;
 		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(EZControlBase))) {
 			EZControlBase c = (EZControlBase)o;
@@ -251,7 +272,7 @@ public partial class AppScene {
 	}
 
 	/// <summary>A tap on the named control; false (with an error line) when there is none showing.</summary>
-	public bool Click(string name) {
+	public static bool Click(string name) {
 		EZControlBase c = Control(name);
 		if (c == null || !IsShowing(c)) {
 			Console.WriteLine("ERROR: no control named '" + name + "' is showing");
@@ -261,7 +282,7 @@ public partial class AppScene {
 		return true;
 	}
 
-	public bool Drag(string name, Vector3 from, Vector3 to) {
+	public static bool Drag(string name, Vector3 from, Vector3 to) {
 		EZControlBase c = Control(name);
 		if (c == null || !IsShowing(c)) {
 			Console.WriteLine("ERROR: no control named '" + name + "' is showing");
@@ -272,7 +293,7 @@ public partial class AppScene {
 	}
 
 	/// <summary>The controls now showing with their text, the current chapter and its time, the selection.</summary>
-	public string Screen() {
+	public static string Screen(AppScene scene) {
 		StringBuilder sb = new StringBuilder();
 		sb.AppendLine("Controls showing:");
 		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(EZControlBase))) {
@@ -280,9 +301,10 @@ public partial class AppScene {
 			if (!IsShowing(c) || c is UIListItemContainer) continue;
 			sb.AppendLine("  " + c.name + (string.IsNullOrEmpty(c.Text) ? "" : " [" + c.Text + "]"));
 		}
-		MeditationBase cur = manager.GetCurrentChapter();
+		if (scene == null) return sb.ToString().TrimEnd();
+		MeditationBase cur = scene.manager.GetCurrentChapter();
 		sb.AppendLine("Current chapter: " + (cur == null ? "none" : cur.name + " at " + cur.timeCurrent.ToString("0.00") + " s" + (cur.isPaused ? " (paused)" : "")));
-		UIChapterSelectData sel = manager.curUIChapterSelection;
+		UIChapterSelectData sel = scene.manager.curUIChapterSelection;
 		sb.Append("Selected chapter: " + (sel == null ? "none" : sel.chapterType.ToString()));
 		return sb.ToString();
 	}

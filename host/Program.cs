@@ -15,8 +15,17 @@ public static class Program {
 				UnityEngine.Screen.height = int.Parse(wh[1], CultureInfo.InvariantCulture);
 			}
 		}
-		AppScene scene = AppScene.Build();
-		scene.Run(0.1f);
+		AppScene scene = null;
+		int at = Array.IndexOf(args, "--scene");
+		if (at >= 0 && at + 1 < args.Length) {
+			if (!TestScenes.Build(args[at + 1])) {
+				Console.WriteLine("ERROR: unknown scene '" + args[at + 1] + "'");
+				return 1;
+			}
+		} else {
+			scene = AppScene.Build();
+		}
+		AppScene.Run(0.1f);
 		Console.WriteLine(Help);
 		string line;
 		while ((line = Console.ReadLine()) != null) {
@@ -36,37 +45,37 @@ public static class Program {
 			case "quit":
 				return false;
 			case "click":
-				if (scene.Click(rest)) scene.Run(1f / 60f);
+				if (AppScene.Click(rest)) AppScene.Run(1f / 60f);
 				break;
 			case "drag":
 				if (w.Length < 6) { Console.WriteLine("ERROR: drag NAME X1 Y1 X2 Y2"); break; }
 				string name = string.Join(" ", w, 1, w.Length - 5);
 				Vector3 from = new Vector3(Num(w[w.Length - 4]), Num(w[w.Length - 3]), 0f);
 				Vector3 to = new Vector3(Num(w[w.Length - 2]), Num(w[w.Length - 1]), 0f);
-				if (scene.Drag(name, from, to)) scene.Run(1f / 60f);
+				if (AppScene.Drag(name, from, to)) AppScene.Run(1f / 60f);
 				break;
 			case "key":
 				KeyCode key;
 				if (w.Length < 2 || !Enum.TryParse(w[1], true, out key)) { Console.WriteLine("ERROR: unknown key '" + (w.Length < 2 ? "" : w[1]) + "'"); break; }
 				Engine.Key(key, Array.IndexOf(w, "shift") > 1, Array.IndexOf(w, "alt") > 1);
-				scene.Run(1f / 60f);
+				AppScene.Run(1f / 60f);
 				break;
 			case "gui":
 				if (!Engine.GuiClick(rest)) Console.WriteLine("ERROR: no GUI button labelled '" + rest + "'");
 				break;
 			case "wait":
 				if (w.Length < 2 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out f) || f < 0f) { Console.WriteLine("ERROR: wait SECONDS"); break; }
-				scene.Run(f);
+				AppScene.Run(f);
 				break;
 			case "pause":
 				Engine.Pause(true);
 				break;
 			case "resume":
 				Engine.Pause(false);
-				scene.Run(1f / 60f);
+				AppScene.Run(1f / 60f);
 				break;
 			case "screen":
-				Console.WriteLine(scene.Screen());
+				Console.WriteLine(AppScene.Screen(scene));
 				break;
 			default:
 				Console.WriteLine("ERROR: unknown command '" + w[0] + "'. " + Help);

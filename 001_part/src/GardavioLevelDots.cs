@@ -163,7 +163,7 @@ public class GardavioLevelDots : MonoBehaviour {
 		bool isChange = (newActiveDotZeroBased != whichDotIsActiveZeroBased);
 		// Rebuilds the whole mesh when the count changes or the buffers are missing or out of
 		// step; otherwise only the active dot's size and UVs are rewritten.
-		if(newNumDotsToShow != numDotsToShow || dotsMesh == null || theDots == null || (numDotsToShow * 4 != theDots.Length)) {
+		if(newNumDotsToShow != numDotsToShow || dotsMesh == null || theDots == null || (numDotsToShow * 4 != verts.Length)) {
 			// The count is kept within 1..200, so a zero or negative request still shows one dot,
 			// and the active index is clamped into the new range.
 			numDotsToShow = Mathf.Clamp(newNumDotsToShow, 1, 200);

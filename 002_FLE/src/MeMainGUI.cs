@@ -1835,6 +1835,7 @@ public class MeMainGUI : MonoBehaviour {
 		websiteReclickCountdown = defaultWebsiteReclickCountdown;
 		string url = "http://www." + MeUtils.EMAIL_SERVER;
 		MeUtils.AnalyticsLog("WWW - Gardavio");
+		Application.OpenURL(url);
 	}
 
 	/// <summary>
@@ -1853,6 +1854,7 @@ public class MeMainGUI : MonoBehaviour {
 		MeUtils.AnalyticsLog("WWW - Va Pilot Story");
 		string url = "http://hamptonroads.com/2013/02/local-business-model-come-get-happy";
 		MeUtils.AnalyticsLog("WWW - VirginiaPilot");
+		Application.OpenURL(url);
 	}
 
 	/// <summary>
@@ -1868,6 +1870,7 @@ public class MeMainGUI : MonoBehaviour {
 		websiteReclickCountdown = defaultWebsiteReclickCountdown;
 		string url = "http://www.composer-site.example";
 		MeUtils.AnalyticsLog("WWW - ComposerSite");
+		Application.OpenURL(url);
 	}
 
 	/// <summary>
@@ -1883,6 +1886,7 @@ public class MeMainGUI : MonoBehaviour {
 		websiteReclickCountdown = defaultWebsiteReclickCountdown;
 		string url = "http://incompetech.com";
 		MeUtils.AnalyticsLog("WWW - Incompetech");
+		Application.OpenURL(url);
 	}
 
 
@@ -1899,6 +1903,7 @@ public class MeMainGUI : MonoBehaviour {
 		websiteReclickCountdown = defaultWebsiteReclickCountdown;
 		string url = "http://www.songwriter-site.example";
 		MeUtils.AnalyticsLog("WWW - SongwriterSite");
+		Application.OpenURL(url);
 	}
 
 	/// <summary>

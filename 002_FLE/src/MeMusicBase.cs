@@ -235,8 +235,8 @@ public class MeMusicBase : MeScriptBase
 
 			if (audioFile == meditationManager.musicAudioSource.clip)
 			{
-				meditationManager.voiceAudioSource.Stop();
-				meditationManager.voiceAudioSource.clip = null;
+				meditationManager.musicAudioSource.Stop();
+				meditationManager.musicAudioSource.clip = null;
 			}
  
  			// Only clips loaded by name are dropped and unloaded; a clip assigned directly in the

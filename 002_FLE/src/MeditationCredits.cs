@@ -7,11 +7,6 @@ public class MeditationCredits : MeditationBase {
 
 	public MeVisualBase creditsVisual;
 
-	// Use this for initialization
-	void Start () {
-	
-	}
-
 	protected override void SetPaused( bool newValue ) {
 
 		base.SetPaused( newValue );

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's legacy animation (UnityEngine namespace, Unity 4 API): Animation,
 // AnimationState and AnimationClip. States keep their time, which advances with the frame clock while
-// the animation plays; the clips' curves are not sampled (no renderer).
+// the animation plays; the clips' curves are not sampled (no renderer). With playAutomatically the
+// default clip starts on the first frame its object is active, as when Unity loads the scene.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,6 +32,9 @@ namespace UnityEngine {
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
+		bool autoStarted;
+
+		public Animation() { Engine.Animate(this); }
 
 		public void AddClip(AnimationClip c, string newName) {
 			AnimationState s = this[newName];
@@ -62,6 +66,10 @@ namespace UnityEngine {
 		public void Sample() { }
 
 		internal void Advance(float dt) {
+			if (!autoStarted) {
+				autoStarted = true;
+				if (playAutomatically && enabled && clip != null) Play();
+			}
 			foreach (AnimationState s in states) {
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;

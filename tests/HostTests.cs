@@ -1,0 +1,76 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The host's jobs, run through the scene builder as the program runs them.</summary>
+public class HostTests : Fresh {
+	AppScene scene;
+
+	AppScene Start() {
+		scene = AppScene.Build();
+		AppScene.Run(3f);
+		return scene;
+	}
+
+	void EnterPartOne() {
+		Assert.True(AppScene.Click("Part1"));
+		AppScene.Run(4f);
+	}
+
+	[Fact]
+	public void StartShowsMainMenuWithPartOneSelected() {
+		Start();
+		Assert.True(scene.gui.mainMenuPanel.IsShowing);
+		Assert.Equal(1, scene.gui.menuChapterSelectList.Count);
+		Assert.Equal(MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE, scene.manager.curUIChapterSelection.chapterType);
+		Assert.Contains("Part1 [Part 1]", AppScene.Screen(scene));
+	}
+
+	[Fact]
+	public void ClickingPartOneTransitionsIntoTheMeditationScreen() {
+		Start();
+		EnterPartOne();
+		Assert.Same(scene.manager.chapterPart1, scene.manager.GetCurrentChapter());
+		Assert.False(scene.gui.mainMenuPanel.IsShowing);
+		Assert.True(scene.gui.meditationPanel.IsShowing);
+		Assert.True(AppScene.IsShowing(scene.gui.playButton));
+	}
+
+	[Fact]
+	public void PlayThenPauseShowsTheElapsedTime() {
+		Start();
+		EnterPartOne();
+		Assert.True(AppScene.Click("Play"));
+		Assert.True(scene.manager.voiceAudioSource.isPlaying || scene.manager.musicAudioSource.isPlaying);
+		AppScene.Run(5f);
+		Assert.True(AppScene.Click("Pause"));
+		Assert.Equal("0:05", scene.gui.meditationTimerButton.Text);
+		Assert.True(scene.manager.IsPaused());
+	}
+
+	[Fact]
+	public void RestartRewindsAndBackReturnsToTheMenu() {
+		Start();
+		EnterPartOne();
+		AppScene.Click("Play");
+		AppScene.Run(3f);
+		AppScene.Click("Pause");
+		Assert.True(AppScene.Click("Restart"));
+		Assert.True(scene.manager.GetCurrentChapter().timeCurrent < 0.1f);
+		AppScene.Click("Pause");
+		Assert.True(AppScene.Click("Back"));
+		AppScene.Run(4f);
+		Assert.True(scene.manager.IsCurrentlyMainMenu());
+		Assert.True(scene.gui.mainMenuPanel.IsShowing);
+	}
+
+	[Fact]
+	public void PartTwoStaysUnlockedOnTheNextStart() {
+		Start();
+		EnterPartOne();
+		AppScene.Click("Play");
+		Engine.Reset();
+		Start();
+		Assert.Equal(2, scene.gui.menuChapterSelectList.Count);
+		Assert.NotNull(AppScene.Control("Part2"));
+	}
+}
