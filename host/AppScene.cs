@@ -182,6 +182,7 @@ public partial class AppScene {
 		manager.chapterBonus4 = made[6]; manager.chapterBonus5 = made[7]; manager.chapterBonus6 = made[8];
 		manager.chapterCredits = made[9];
 		manager.uiChapterSelections = entries.ToArray();
+		BuildChapterAnimation();
 	}
 
 	MeditationBase Chapter(string objName, string display, Transform parent, string[] voices, string music, Type visualType, MeditationBase.MedEndMode endMode) {
