@@ -12,6 +12,28 @@ public abstract class Fresh : IDisposable {
 	protected Fresh() {
 		Environment.SetEnvironmentVariable("FLE_PREFS_DIR", prefsDir);
 		Engine.Reset();
+		GA_Queue.Items.Clear();
+		Screen.width = 1024;
+		Screen.height = 768;
+		SystemInfo.deviceModel = "Test Machine";
+	}
+
+	/// <summary>Marks chapters done in PlayerPrefs before the app starts, as an earlier run would have.</summary>
+	protected static void Done(params string[] keys) {
+		foreach (string key in keys) PlayerPrefs.SetInt(key, 1);
+	}
+
+	/// <summary>What the action prints to standard output.</summary>
+	protected static string Printed(Action action) {
+		TextWriter before = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try {
+			action();
+		} finally {
+			Console.SetOut(before);
+		}
+		return output.ToString();
 	}
 
 	public void Dispose() {

@@ -35,7 +35,6 @@ public class LibraryTests : Fresh {
 
 	[Fact]
 	public void NewUserQueuesOnlyTheFieldsGiven() {
-		GA_Queue.Items.Clear();
 		new GA_User().NewUser(GA_User.Gender.Male, 1980, null);
 		new GA_User().NewUser(GA_User.Gender.Female, 0, 0);
 
@@ -52,7 +51,6 @@ public class LibraryTests : Fresh {
 
 	[Fact]
 	public void NewUserWithNothingToSendOnlyWarns() {
-		GA_Queue.Items.Clear();
 		TextWriter before = Console.Out;
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);

@@ -55,7 +55,6 @@ namespace UnityEngine {
 			AnimationState s = this[n];
 			if (s == null) return false;
 			foreach (AnimationState o in states) if (o != s) o.enabled = false;
-			if (!s.enabled) s.time = 0f;
 			s.enabled = true;
 			Engine.Animate(this);
 			return true;

@@ -128,6 +128,7 @@ namespace UnityEngine {
 			Time.deltaTime = dt;
 			Time.time += dt;
 			Time.frameCount++;
+			Input.BeginFrame();
 			foreach (AudioSource a in audioSources.ToArray()) a.Advance(dt);
 			animations.RemoveAll(a => a.destroyed);
 			foreach (Animation a in animations.ToArray()) if (a.gameObject.activeInHierarchy) a.Advance(dt);
@@ -143,11 +144,10 @@ namespace UnityEngine {
 				laters.Remove(l);
 				if (!l.target.destroyed) Call(l.target, l.method, null);
 			}
-			Input.EndFrame();
 			Flush();
 		}
 
-		/// <summary>Delivers a key press: Input.GetKeyDown sees it on the next frame, OnGUI gets it now as a KeyDown event.</summary>
+		/// <summary>Delivers a key press: Input.GetKeyDown sees it during the next frame, OnGUI gets it now as a KeyDown event.</summary>
 		public static void Key(KeyCode key, bool shift, bool alt) {
 			Input.Press(key);
 			Event e = new Event();

@@ -44,7 +44,7 @@ namespace UnityEngine {
 		public static Vector3 mousePosition = Vector3.zero;
 		internal static void Press(KeyCode k) { pressed.Add(k); }
 		internal static void Clear() { pressed.Clear(); down.Clear(); }
-		internal static void EndFrame() { down = pressed; pressed = new HashSet<KeyCode>(); }
+		internal static void BeginFrame() { down = pressed; pressed = new HashSet<KeyCode>(); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyDown(string name) {
 			KeyCode k;
