@@ -52,4 +52,16 @@ public class TestSceneTests : Fresh {
 		Assert.True(Engine.GuiClick("Toggle AA"));
 		Assert.False(effect.enabled);
 	}
+
+	[Fact]
+	public void ResolutionHandlingPlacesThePerspectiveTestObjectAtThreeQuarters() {
+		Screen.width = 800;
+		Screen.height = 600;
+		AppScene scene = AppScene.Build();
+		AppScene.Run(0.1f);
+		Vector3 at = scene.manager.cameraMain.WorldToViewportPoint(GameObject.Find("TestResolutionIndependentPerspective").transform.position);
+		Assert.Equal(0.75f, at.x, 3);
+		Assert.Equal(0.75f, at.y, 3);
+		Assert.NotEqual(0f, GameObject.Find("TestResolutionIndependentPerspective").transform.position.x);
+	}
 }

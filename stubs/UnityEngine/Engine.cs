@@ -237,6 +237,7 @@ namespace UnityEngine {
 			List<MonoBehaviour> woken = new List<MonoBehaviour>();
 			foreach (Object o in map.Values) {
 				if (o is AudioSource) audioSources.Add((AudioSource)o);
+				if (o is Animation) Animate((Animation)o);
 				if (o is MonoBehaviour) woken.Add((MonoBehaviour)o);
 			}
 			foreach (MonoBehaviour mb in woken) { if (loading) pendingAwake.Add(mb); else TryAwake(mb); }
