@@ -325,7 +325,8 @@ public class LbAnimObject : MonoBehaviour
 
         // if we didn't find a start state (and we should have), create one explicitly
         //      position
-        if (FindOrCreateNewPositionIfNeeded(false, 0))
+        int startIndex = 0;
+        if (GetAnimObjectForTime(positions, 0, ref startIndex) == null && FindOrCreateNewPositionIfNeeded(false, 0))
         {
             positionCurrent.startValue = new Vector3(0.0f, 0.0f, originalPosition.z);
             positionCurrent.endValue = new Vector3(0.0f, 0.0f, originalPosition.z);
@@ -334,7 +335,7 @@ public class LbAnimObject : MonoBehaviour
         }
 
         //      rotation
-        if (FindOrCreateNewRotationIfNeeded(false, 0))
+        if (GetAnimObjectForTime(rotations, 0, ref startIndex) == null && FindOrCreateNewRotationIfNeeded(false, 0))
         {
             rotationCurrent.startValue = Quaternion.identity;
             rotationCurrent.endValue = Quaternion.identity;
@@ -342,7 +343,7 @@ public class LbAnimObject : MonoBehaviour
         }
 
         //		scale
-        if (FindOrCreateNewScaleIfNeeded(false, 0))
+        if (GetAnimObjectForTime(scales, 0, ref startIndex) == null && FindOrCreateNewScaleIfNeeded(false, 0))
         {
             scaleCurrentState.startValue = new Vector3(1.0f, 1.0f, 1.0f);
             scaleCurrentState.endValue = new Vector3(1.0f, 1.0f, 1.0f);
