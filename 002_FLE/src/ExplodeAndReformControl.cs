@@ -354,8 +354,10 @@ public class ExplodeAndReformControl {
 			
 			explosionGO.renderer.material.mainTexture = targetMaterial.mainTexture;
 			
-		} else {
+		} else if (percent <= .5f) {
 			colorWeight = MeEasing.EaseInOut(percent*2f, MeEasingType.Quadratic);
+		} else {
+			colorWeight = MeEasing.EaseInOut(1.0f - (percent - .5f)*2f, MeEasingType.Quadratic);
 		}
 		
 		explosionGO.renderer.material.SetFloat("_ColorWeight", colorWeight);

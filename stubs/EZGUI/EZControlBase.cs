@@ -38,11 +38,14 @@ public abstract class EZControlBase : MonoBehaviour, IUIObject {
 			Debug.LogError("[EZGUI] " + name + ": no receiver for " + methodToInvoke + (scriptWithMethodToInvoke == null ? " (no script set)" : " on " + scriptWithMethodToInvoke.GetType().Name));
 	}
 
-	/// <summary>A drag between screen points: PRESS at from, DRAG in four steps to to, RELEASE at to.</summary>
+	/// <summary>A drag between screen points: PRESS at from, DRAG in four steps to to, a frame after each, RELEASE at to.</summary>
 	public void Drag(Vector3 from, Vector3 to) {
 		if (!Reachable("drag")) return;
 		Send(POINTER_INFO.INPUT_EVENT.PRESS, from);
-		for (int i = 1; i <= 4; i++) Send(POINTER_INFO.INPUT_EVENT.DRAG, Vector3.Lerp(from, to, i / 4f));
+		for (int i = 1; i <= 4; i++) {
+			Send(POINTER_INFO.INPUT_EVENT.DRAG, Vector3.Lerp(from, to, i / 4f));
+			Engine.Frame(1f / 60f);
+		}
 		Send(POINTER_INFO.INPUT_EVENT.RELEASE, to);
 		if (controlIsEnabled && !hidden && gameObject.activeInHierarchy) Dragged(from, to);
 	}
