@@ -22,7 +22,7 @@ public class ChapterAnimTests : Fresh, IDisposable {
 		Environment.SetEnvironmentVariable("HOME", home);
 	}
 
-	public new void Dispose() {
+	public override void Dispose() {
 		Environment.SetEnvironmentVariable("HOME", oldHome);
 		base.Dispose();
 		Directory.Delete(home, true);

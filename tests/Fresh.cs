@@ -36,8 +36,22 @@ public abstract class Fresh : IDisposable {
 		return output.ToString();
 	}
 
-	public void Dispose() {
+	public virtual void Dispose() {
 		Engine.Reset();
 		if (Directory.Exists(prefsDir)) Directory.Delete(prefsDir, true);
+	}
+}
+
+/// <summary>A test of the app's main scene, started as the program starts it.</summary>
+public abstract class AppTest : Fresh {
+	protected AppScene scene;
+	protected MeditationManager mm { get { return scene.manager; } }
+
+	/// <summary>Marks the given chapters done, builds the scene and lets the menu come up.</summary>
+	protected AppScene Start(params string[] done) {
+		Done(done);
+		scene = AppScene.Build();
+		AppScene.Run(3f);
+		return scene;
 	}
 }

@@ -2,37 +2,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The host's jobs, run through the scene builder as the program runs them.</summary>
-public class HostTests : Fresh {
-	AppScene scene;
-
-	AppScene Start() {
-		scene = AppScene.Build();
-		AppScene.Run(3f);
-		return scene;
-	}
+public class HostTests : AppTest {
 
 	void EnterPartOne() {
 		Assert.True(AppScene.Click("Part1"));
 		AppScene.Run(4f);
-	}
-
-	[Fact]
-	public void StartShowsMainMenuWithPartOneSelected() {
-		Start();
-		Assert.True(scene.gui.mainMenuPanel.IsShowing);
-		Assert.Equal(1, scene.gui.menuChapterSelectList.Count);
-		Assert.Equal(MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE, scene.manager.curUIChapterSelection.chapterType);
-		Assert.Contains("Part1 [Part 1]", AppScene.Screen(scene));
-	}
-
-	[Fact]
-	public void ClickingPartOneTransitionsIntoTheMeditationScreen() {
-		Start();
-		EnterPartOne();
-		Assert.Same(scene.manager.chapterPart1, scene.manager.GetCurrentChapter());
-		Assert.False(scene.gui.mainMenuPanel.IsShowing);
-		Assert.True(scene.gui.meditationPanel.IsShowing);
-		Assert.True(AppScene.IsShowing(scene.gui.playButton));
 	}
 
 	[Fact]

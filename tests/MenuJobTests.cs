@@ -3,15 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The menu and chapter jobs, run through the scene builder as the program runs them.</summary>
-public class MenuJobTests : Fresh {
-	AppScene scene;
-
-	AppScene Start() {
-		scene = AppScene.Build();
-		AppScene.Run(3f);
-		return scene;
-	}
-	MeditationManager mm { get { return scene.manager; } }
+public class MenuJobTests : AppTest {
 	static string[] Events() { return GA_Queue.Items.Select(i => (string)i.Fields["event_id"]).ToArray(); }
 	void Enter(string chapter) {
 		Assert.True(AppScene.Click(chapter));
@@ -54,6 +46,7 @@ public class MenuJobTests : Fresh {
 		Assert.Equal(2, scene.gui.menuChapterSelectList.Count);
 		Assert.Null(AppScene.Control("Part3"));
 		Assert.Equal(MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE, mm.curUIChapterSelection.chapterType);
+		Assert.Contains("Part2 [Part 2]", AppScene.Screen(scene));
 		Assert.Equal(2, scene.gui.gigisLevelDots.numDotsToShow);
 		Assert.Equal(0, scene.gui.gigisLevelDots.whichDotIsActiveZeroBased);
 		Assert.False(AppScene.IsShowing(scene.gui.chapterSelectLeftButton));
@@ -100,6 +93,7 @@ public class MenuJobTests : Fresh {
 		Assert.Contains("plays one shot Jingle", printed);
 		Assert.Same(mm.chapterPart1, mm.GetCurrentChapter());
 		Assert.True(mm.IsPaused());
+		Assert.True(scene.gui.meditationPanel.IsShowing);
 		Assert.True(AppScene.IsShowing(scene.gui.playButton));
 	}
 
@@ -111,6 +105,8 @@ public class MenuJobTests : Fresh {
 		AppScene.Click("Pause");
 		AppScene.Click("Play");
 		Assert.Equal(1, PlayerPrefs.GetInt(MeUtils.PLAYER_PREF_PART1_DONE, 0));
+		Assert.True(mm.isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_TWO]);
+		Assert.False(mm.isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_THREE]);
 		Assert.Single(Events(), "2.0:Started Part 1");
 	}
 
@@ -251,19 +247,5 @@ public class MenuJobTests : Fresh {
 		AppScene.Run(0.1f);
 		Assert.True(mm.IsPaused());
 		Assert.True(AppScene.IsShowing(scene.gui.playButton));
-	}
-
-	[Fact]
-	public void CreditsPlaysItsVoiceAndMusicAndScrollsThePanel() {
-		Done(MeUtils.PLAYER_PREF_PART1_DONE, MeUtils.PLAYER_PREF_PART2_DONE, MeUtils.PLAYER_PREF_PART3_DONE);
-		Start();
-		Enter("Credits");
-		AppScene.Click("Play");
-		AppScene.Run(2f);
-		Assert.Equal("Credits_Voice_A", mm.voiceAudioSource.clip.name);
-		Assert.True(mm.musicAudioSource.isPlaying);
-		MeditationCredits credits = (MeditationCredits)mm.chapterCredits;
-		Assert.NotNull(credits.visualCurrent);
-		Assert.True(((MeVisualCredits)credits.creditsVisual).uiCreditsPanelHD.transform.position.y > -Screen.height / 2f - 100f + 150f);
 	}
 }

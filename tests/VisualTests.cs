@@ -3,15 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The chapters' visuals, run through their chapters as a user reaches them in the app's scene.</summary>
-public class VisualTests : Fresh {
-	AppScene scene;
-	MeditationManager mm { get { return scene.manager; } }
-
-	void Start(params string[] done) {
-		Done(done);
-		scene = AppScene.Build();
-		AppScene.Run(3f);
-	}
+public class VisualTests : AppTest {
 	/// <summary>Browses right to the chapter, enters it and waits for the play button.</summary>
 	void Enter(string chapter, int rightClicks) {
 		for (int i = 0; i < rightClicks; i++) Assert.True(AppScene.Click("Right"));
@@ -249,6 +241,8 @@ public class VisualTests : Fresh {
 		AppScene.Click("Play");
 		AppScene.Run(3f);
 		Assert.Equal(-484f + 90f * 3f, panel.position.y, 2);
+		Assert.Equal("Credits_Voice_A", mm.voiceAudioSource.clip.name);
+		Assert.True(mm.musicAudioSource.isPlaying);
 		Assert.True(((MeCircles1)mm.chapterCredits.visualDefault).circles[0].theInsidePoints.drawCount > 0);
 	}
 
