@@ -4,11 +4,6 @@ using UnityEngine;
 public partial class AppScene {
 	static readonly Color[] visualColors = { new Color(0.9f, 0.5f, 0.2f), new Color(0.2f, 0.6f, 0.9f), new Color(0.5f, 0.9f, 0.3f), new Color(0.9f, 0.2f, 0.6f) };
 	static readonly Color[] visualAltColors = { new Color(1f, 0.9f, 0.6f), new Color(0.7f, 0.9f, 1f), new Color(0.9f, 1f, 0.7f), new Color(1f, 0.7f, 0.9f) };
-	/// <summary>The chapters the menu background has a particle shape for (the chapter list's types).</summary>
-	static readonly MeMainGUI.UI_BTN_TYPE[] menuShapeChapters = {
-		MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE, MeMainGUI.UI_BTN_TYPE.CHAPTER_TWO, MeMainGUI.UI_BTN_TYPE.CHAPTER_THREE,
-		MeMainGUI.UI_BTN_TYPE.BONUS_ONE, MeMainGUI.UI_BTN_TYPE.BONUS_TWO, MeMainGUI.UI_BTN_TYPE.BONUS_THREE,
-		MeMainGUI.UI_BTN_TYPE.BONUS_FOUR, MeMainGUI.UI_BTN_TYPE.BONUS_FIVE, MeMainGUI.UI_BTN_TYPE.BONUS_SIX };
 
 	static RenderTexture ScreenTexture(string name) {
 		RenderTexture rt = new RenderTexture(UnityEngine.Screen.width, UnityEngine.Screen.height, 0);
@@ -26,10 +21,11 @@ public partial class AppScene {
 			menu.clearTexture = new Texture2D(4, 4);
 			menu.planeMaterial = Mat("MenuPlane");
 			menu.textureFadeMaterial = Mat("MenuFade");
-			// One particle shape per chapter, found by Start among the visual's children.
-			for (int i = 0; i < menuShapeChapters.Length; i++) {
-				MeMenuBackgroundAnimShape shape = Make<MeMenuBackgroundAnimShape>("Shape " + menuShapeChapters[i], t);
-				shape.whichChapterItAppliesTo = menuShapeChapters[i];
+			// One particle shape per chapter in the list (all but Credits), found by Start among the visual's children.
+			for (int i = 0; i < chapterTypes.Length; i++) {
+				if (chapterTypes[i] == MeMainGUI.UI_BTN_TYPE.CREDITS) continue;
+				MeMenuBackgroundAnimShape shape = Make<MeMenuBackgroundAnimShape>("Shape " + chapterTypes[i], t);
+				shape.whichChapterItAppliesTo = chapterTypes[i];
 				shape.mat = Mat("MenuDots");
 				shape.colors = Rotated(visualColors, i);
 				shape.alternateColors = Rotated(visualAltColors, i);

@@ -9,8 +9,13 @@ public partial class AppScene {
 	public MeditationManager manager;
 	public MeMainGUI gui;
 
-	/// <summary>The chapters: key, display name, button handler, chapter type and visual.</summary>
+	/// <summary>The chapters' keys (resource, button and object names) and their types, in menu order.</summary>
 	static readonly string[] chapterKeys = { "Part1", "Part2", "Part3", "Bonus1", "Bonus2", "Bonus3", "Bonus4", "Bonus5", "Bonus6", "Credits" };
+	static readonly MeMainGUI.UI_BTN_TYPE[] chapterTypes = {
+		MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE, MeMainGUI.UI_BTN_TYPE.CHAPTER_TWO, MeMainGUI.UI_BTN_TYPE.CHAPTER_THREE,
+		MeMainGUI.UI_BTN_TYPE.BONUS_ONE, MeMainGUI.UI_BTN_TYPE.BONUS_TWO, MeMainGUI.UI_BTN_TYPE.BONUS_THREE,
+		MeMainGUI.UI_BTN_TYPE.BONUS_FOUR, MeMainGUI.UI_BTN_TYPE.BONUS_FIVE, MeMainGUI.UI_BTN_TYPE.BONUS_SIX,
+		MeMainGUI.UI_BTN_TYPE.CREDITS };
 
 	/// <summary>Builds the main scene on an empty engine; Awake runs once all of it is in place.</summary>
 	public static AppScene Build() {
@@ -142,11 +147,6 @@ public partial class AppScene {
 		manager.menuReadyFastChapter = Chapter("menuReadyFastChapter", "Main Menu", chapters, null, "Menu_Music", typeof(MeMenuBackgroundAnim1), MeditationBase.MedEndMode.FIXED_DURATION);
 		manager.menuReadyFastChapter.maxMeditationLength = 100000f;
 
-		MeMainGUI.UI_BTN_TYPE[] types = {
-			MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE, MeMainGUI.UI_BTN_TYPE.CHAPTER_TWO, MeMainGUI.UI_BTN_TYPE.CHAPTER_THREE,
-			MeMainGUI.UI_BTN_TYPE.BONUS_ONE, MeMainGUI.UI_BTN_TYPE.BONUS_TWO, MeMainGUI.UI_BTN_TYPE.BONUS_THREE,
-			MeMainGUI.UI_BTN_TYPE.BONUS_FOUR, MeMainGUI.UI_BTN_TYPE.BONUS_FIVE, MeMainGUI.UI_BTN_TYPE.BONUS_SIX,
-			MeMainGUI.UI_BTN_TYPE.CREDITS };
 		Type[] visuals = { typeof(MeCircles1), typeof(MeVectors1), typeof(MeVisualParticles), typeof(MePlaneShader), typeof(MeCircles1),
 			typeof(MeVectors1), typeof(MeVisualParticles), typeof(MePlaneShader), typeof(MeCircles1), typeof(MeVisualCredits) };
 		string[] displays = { "Part 1", "Part 2", "Part 3", "Bonus 1", "Bonus 2", "Bonus 3", "Bonus 4", "Bonus 5", "Bonus 6", "Credits" };
@@ -165,7 +165,7 @@ public partial class AppScene {
 			data.orderPreference = i + 1;
 			data.displayPref = i == 0 ? UIChapterSelectData.SelectPreference.HIGH : UIChapterSelectData.SelectPreference.NORMAL;
 			data.menuState = MeditationManager.MainMenuState.MAIN_MENU;
-			data.chapterType = types[i];
+			data.chapterType = chapterTypes[i];
 			data.methodToInvoke = key == "Credits" ? "DoChapterCreditsPressed" : "DoChapter" + key + "Pressed";
 			data.showInChapterMenu = key != "Credits";
 			data.particleShapeFileName = key;

@@ -229,11 +229,15 @@ public class VisualTests : AppTest {
 
 	// ---- MeVisualCredits (Credits, beside its default MeCircles1) ----
 
-	[Fact]
-	public void CreditsPanelRisesFromBelowTheScreenAtNinetyPixelsASecond() {
+	MeVisualCredits EnterCredits() {
 		Start(MeUtils.PLAYER_PREF_PART1_DONE, MeUtils.PLAYER_PREF_PART2_DONE, MeUtils.PLAYER_PREF_PART3_DONE);
 		Enter("Credits", 0);
-		MeVisualCredits credits = (MeVisualCredits)((MeditationCredits)mm.chapterCredits).creditsVisual;
+		return (MeVisualCredits)((MeditationCredits)mm.chapterCredits).creditsVisual;
+	}
+
+	[Fact]
+	public void CreditsPanelRisesFromBelowTheScreenAtNinetyPixelsASecond() {
+		MeVisualCredits credits = EnterCredits();
 		Transform panel = credits.uiCreditsPanelHD.transform;
 		Assert.True(credits.uiCreditsPanelHD.IsShowing);
 		Assert.Equal(-768f / 2f - 100f, panel.position.y, 3);
@@ -248,9 +252,7 @@ public class VisualTests : AppTest {
 
 	[Fact]
 	public void CreditsPanelHoldsWhilePausedAndGoesBackHiddenAfterBack() {
-		Start(MeUtils.PLAYER_PREF_PART1_DONE, MeUtils.PLAYER_PREF_PART2_DONE, MeUtils.PLAYER_PREF_PART3_DONE);
-		Enter("Credits", 0);
-		MeVisualCredits credits = (MeVisualCredits)((MeditationCredits)mm.chapterCredits).creditsVisual;
+		MeVisualCredits credits = EnterCredits();
 		Transform panel = credits.uiCreditsPanelHD.transform;
 		AppScene.Click("Play");
 		AppScene.Run(1f);

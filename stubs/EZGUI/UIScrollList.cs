@@ -14,8 +14,6 @@ public class UIScrollList : EZControlBase {
 
 	public int Count { get { return items.Count; } }
 	public IUIListObject GetItem(int index) { return index >= 0 && index < items.Count ? items[index] : null; }
-	/// <summary>The item the list last snapped to (null when none).</summary>
-	public IUIListObject SnappedItem { get { return snapped; } }
 
 	public IUIListObject CreateItem(GameObject prefab, int index) { return CreateItem(prefab, index, null); }
 	public IUIListObject CreateItem(GameObject prefab, int index, string text) {
@@ -38,7 +36,6 @@ public class UIScrollList : EZControlBase {
 	public void ClearList(bool destroy) {
 		foreach (IUIListObject item in items) {
 			if (destroy) Destroy(item.gameObject);
-			else item.transform.parent = null;
 		}
 		items.Clear();
 		snapped = null;

@@ -19,12 +19,9 @@ namespace UnityEngine {
 		public string name;
 		public AnimationClip clip;
 		public float time;
-		public float speed = 1f;
-		public float weight = 1f;
 		public bool enabled;
 		public WrapMode wrapMode;
 		public float length { get { return clip == null ? 0f : clip.length; } }
-		public float normalizedTime { get { return length == 0f ? 0f : time / length; } set { time = value * length; } }
 	}
 
 	public class Animation : Behaviour, IEnumerable {
@@ -45,7 +42,6 @@ namespace UnityEngine {
 		public AnimationState this[string n] {
 			get { foreach (AnimationState s in states) if (s.name == n) return s; return null; }
 		}
-		public int GetClipCount() { return states.Count; }
 		public IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 		public bool isPlaying { get { foreach (AnimationState s in states) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string n) { AnimationState s = this[n]; return s != null && s.enabled; }
@@ -59,10 +55,7 @@ namespace UnityEngine {
 			Engine.Animate(this);
 			return true;
 		}
-		public void CrossFade(string n) { Play(n); }
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string n) { AnimationState s = this[n]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Sample() { }
 
 		internal void Advance(float dt) {
 			if (!autoStarted) {
@@ -71,7 +64,7 @@ namespace UnityEngine {
 			}
 			foreach (AnimationState s in states) {
 				if (!s.enabled) continue;
-				s.time += dt * s.speed;
+				s.time += dt;
 				WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : (wrapMode != WrapMode.Default ? wrapMode : (s.clip != null ? s.clip.wrapMode : WrapMode.Default));
 				if (s.time < s.length) continue;
 				if (w == WrapMode.Loop || w == WrapMode.PingPong) s.time = s.length > 0f ? s.time % s.length : 0f;

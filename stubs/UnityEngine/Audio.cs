@@ -11,8 +11,6 @@ namespace UnityEngine {
 		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency == 0 ? 0f : (float)samples / frequency; } }
-		public bool isReadyToPlay { get { return true; } }
-
 		/// <summary>Reads a PCM WAV file (8, 16 or 32 bit): its format and its samples.</summary>
 		internal static AudioClip FromWav(string name, byte[] bytes) {
 			AudioClip clip = new AudioClip();
@@ -46,12 +44,6 @@ namespace UnityEngine {
 			for (int i = 0; i < output.Length; i++) output[i] = start + i < data.Length ? data[start + i] : 0f;
 			return true;
 		}
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream) {
-			AudioClip c = new AudioClip();
-			c.name = name; c.samples = lengthSamples; c.channels = channels; c.frequency = frequency;
-			c.data = new float[lengthSamples * channels];
-			return c;
-		}
 	}
 
 	public class AudioSource : Behaviour {
@@ -60,20 +52,12 @@ namespace UnityEngine {
 		float m_time;
 		internal bool appPaused;
 		public float volume = 1f;
-		public float pitch = 1f;
-		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 
 		public AudioClip clip { get { return m_clip; } set { m_clip = value; m_time = 0f; } }
 		public bool isPlaying { get { return playing; } }
 		public float time {
 			get { return m_time; }
 			set { m_time = m_clip == null ? 0f : Mathf.Clamp(value, 0f, m_clip.length); }
-		}
-		public int timeSamples {
-			get { return m_clip == null ? 0 : (int)(m_time * m_clip.frequency); }
-			set { time = m_clip == null ? 0f : (float)value / m_clip.frequency; }
 		}
 
 		public void Play() {
@@ -87,23 +71,17 @@ namespace UnityEngine {
 			playing = false;
 			m_time = 0f;
 		}
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) {
+		public void PlayOneShot(AudioClip c) {
 			if (c != null) Console.WriteLine("[Audio] " + name + " plays one shot " + c.name);
 		}
 
 		internal void Advance(float dt) {
 			if (!playing || appPaused || m_clip == null) return;
-			m_time += dt * pitch;
+			m_time += dt;
 			if (m_time < m_clip.length) return;
-			if (loop) { m_time %= Math.Max(m_clip.length, 1e-6f); return; }
 			Console.WriteLine("[Audio] " + name + " reached the end of " + m_clip.name);
 			playing = false;
 			m_time = 0f;
 		}
-	}
-
-	public class AudioListener : Behaviour {
-		public static float volume = 1f;
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine {
 		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		internal static List<AudioSource> audioSources = new List<AudioSource>();
 		static List<Animation> animations = new List<Animation>();
-		class LaterCall { public MonoBehaviour target; public string method; public float at; }
-		static List<LaterCall> laters = new List<LaterCall>();
 
 		internal static IEnumerable<GameObject> Objects() { return objects.ToArray(); }
 		internal static void Register(GameObject go) { objects.Add(go); }
@@ -26,8 +24,8 @@ namespace UnityEngine {
 		/// <summary>Clears every object, the clock, the input and the cached preferences.</summary>
 		public static void Reset() {
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
-			objects.Clear(); toDestroy.Clear(); pendingAwake.Clear(); audioSources.Clear(); laters.Clear(); animations.Clear();
-			Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0;
+			objects.Clear(); toDestroy.Clear(); pendingAwake.Clear(); audioSources.Clear(); animations.Clear();
+			Time.time = 0f; Time.deltaTime = 0f;
 			Input.Clear();
 			PlayerPrefs.Reload();
 			GUI.clicked = null;
@@ -51,14 +49,13 @@ namespace UnityEngine {
 			if (loading) pendingAwake.Add(mb);
 			else TryAwake(mb);
 		}
-		/// <summary>As Unity's serializer does for a script in a scene: serialized fields (public or
-		/// [SerializeField]) that hold no value get an empty string, array or list, or a new instance of a
-		/// [Serializable] class.</summary>
+		/// <summary>As Unity's serializer does for a script in a scene: public fields that hold no value get
+		/// an empty string, array or list, or a new instance of a [Serializable] class.</summary>
 		static void Serialized(object o) {
 			if (!(o is MonoBehaviour)) return;
 			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(o) != null) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) {
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(o) != null) continue;
 					Type ft = f.FieldType;
 					if (ft == typeof(string)) f.SetValue(o, "");
 					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
@@ -127,7 +124,6 @@ namespace UnityEngine {
 		public static void Frame(float dt) {
 			Time.deltaTime = dt;
 			Time.time += dt;
-			Time.frameCount++;
 			Input.BeginFrame();
 			foreach (AudioSource a in audioSources.ToArray()) a.Advance(dt);
 			animations.RemoveAll(a => a.destroyed);
@@ -139,11 +135,6 @@ namespace UnityEngine {
 				Call(mb, "Start", null);
 			}
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "Update", null);
-			foreach (LaterCall l in laters.ToArray()) {
-				if (l.at > Time.time) continue;
-				laters.Remove(l);
-				if (!l.target.destroyed) Call(l.target, l.method, null);
-			}
 			Flush();
 		}
 
@@ -182,12 +173,6 @@ namespace UnityEngine {
 
 		internal static void Animate(Animation a) { if (!animations.Contains(a)) animations.Add(a); }
 
-		internal static void Later(MonoBehaviour mb, string method, float delay) {
-			LaterCall l = new LaterCall();
-			l.target = mb; l.method = method; l.at = Time.time + delay;
-			laters.Add(l);
-		}
-		internal static void CancelLater(MonoBehaviour mb) { laters.RemoveAll(l => l.target == mb); }
 
 		internal static void Destroy(Object o) { if (!ReferenceEquals(o, null) && !toDestroy.Contains(o)) toDestroy.Add(o); }
 		static void Flush() {

@@ -8,14 +8,10 @@ namespace UnityEngine {
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static Vector2 one { get { return new Vector2(1, 1); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public float this[int i] { get { return i == 0 ? x : y; } set { if (i == 0) x = value; else y = value; } }
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
@@ -38,20 +34,11 @@ namespace UnityEngine {
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-		public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public float this[int i] {
-			get { return i == 0 ? x : (i == 1 ? y : z); }
-			set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
-		}
-		public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
-		public void Normalize() { this = normalized; }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
@@ -68,12 +55,6 @@ namespace UnityEngine {
 		public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 		public override string ToString() { return String.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
-	}
-
-	public struct Vector4 {
-		public float x, y, z, w;
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public override string ToString() { return String.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
 	public struct Quaternion {
@@ -137,7 +118,6 @@ namespace UnityEngine {
 			float m = (float)Math.Sqrt(Dot(r, r));
 			return new Quaternion(r.x / m, r.y / m, r.z / m, r.w / m);
 		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return Lerp(a, b, t); }
 		public override string ToString() { return String.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
@@ -149,9 +129,7 @@ namespace UnityEngine {
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
-		public static Color blue { get { return new Color(0, 0, 1, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static Color Lerp(Color x, Color y, float t) {
 			t = Mathf.Clamp01(t);
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
@@ -183,9 +161,6 @@ namespace UnityEngine {
 		public float yMin { get { return y; } set { height += y - value; y = value; } }
 		public float xMax { get { return x + width; } set { width = value - x; } }
 		public float yMax { get { return y + height; } set { height = value - y; } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-		public bool Contains(Vector2 p) { return p.x >= x && p.x < xMax && p.y >= y && p.y < yMax; }
-		public bool Contains(Vector3 p) { return Contains((Vector2)p); }
 		public override string ToString() { return String.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
@@ -193,16 +168,12 @@ namespace UnityEngine {
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Tan(float f) { return (float)Math.Tan(f); }
 		public static float Asin(float f) { return (float)Math.Asin(f); }
 		public static float Acos(float f) { return (float)Math.Acos(f); }
-		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int f) { return Math.Abs(f); }
@@ -212,11 +183,6 @@ namespace UnityEngine {
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
@@ -226,7 +192,6 @@ namespace UnityEngine {
 			t = -2f * t * t * t + 3f * t * t;
 			return to * t + from * (1f - t);
 		}
-		public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f); }
 	}
 
 	public static class Random {

@@ -9,8 +9,6 @@ using System.Reflection;
 namespace UnityEngine {
 
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
 
 	public class Object {
 		string m_name = "";
@@ -29,20 +27,9 @@ namespace UnityEngine {
 		public override bool Equals(object o) { return this == (o as Object); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj); }
-		public static void Destroy(Object obj, float t) { Engine.Destroy(obj); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
 		public static Object Instantiate(Object original) { return Engine.Clone(original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			Object o = Engine.Clone(original);
-			Transform t = o is GameObject ? ((GameObject)o).transform : ((Component)o).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return o;
-		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
 		public static Object[] FindObjectsOfType(Type type) {
@@ -70,7 +57,6 @@ namespace UnityEngine {
 			components.Add(t);
 			Engine.Register(this);
 		}
-		public GameObject(string name, params Type[] comps) : this(name) { foreach (Type c in comps) AddComponent(c); }
 		internal GameObject(bool clone) { }
 
 		public GameObject gameObject { get { return this; } }
@@ -79,7 +65,6 @@ namespace UnityEngine {
 		public bool activeInHierarchy {
 			get { Transform p = transform.parent; return activeSelfFlag && !destroyed && (p == null || p.gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value) {
 			activeSelfFlag = value;
 			if (value) Engine.AwakeAll(this);
@@ -89,7 +74,6 @@ namespace UnityEngine {
 			foreach (Transform c in transform) c.gameObject.SetActiveRecursively(state);
 			if (state) Engine.AwakeAll(this);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type) {
@@ -105,55 +89,30 @@ namespace UnityEngine {
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type) {
-			foreach (Component c in components) if (c.GetType().Name == type) return c;
-			return null;
-		}
-		public T[] GetComponents<T>() { List<T> l = new List<T>(); Collect(l, false, false); return l.ToArray(); }
-		public Component[] GetComponents(Type type) {
-			List<Component> l = new List<Component>();
-			foreach (Component c in components) if (type.IsInstanceOfType(c)) l.Add(c);
-			return l.ToArray();
-		}
 		public T GetComponentInChildren<T>() { T[] all = GetComponentsInChildren<T>(false); return all.Length > 0 ? all[0] : default(T); }
-		public Component GetComponentInChildren(Type type) {
-			foreach (Component c in GetComponentsInChildren<Component>(false)) if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); Collect(l, true, includeInactive); return l.ToArray(); }
-		void Collect<T>(List<T> l, bool children, bool includeInactive) {
-			if (children && !includeInactive && !activeInHierarchy) return;
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); Collect(l, includeInactive); return l.ToArray(); }
+		void Collect<T>(List<T> l, bool includeInactive) {
+			if (!includeInactive && !activeInHierarchy) return;
 			foreach (Component c in components) if (c is T) l.Add((T)(object)c);
-			if (children) foreach (Transform t in transform) t.gameObject.Collect(l, true, includeInactive);
+			foreach (Transform t in transform) t.gameObject.Collect(l, includeInactive);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.DontRequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
+		/// <summary>Calls the named method on every script of this object and of its active children.</summary>
+		public void BroadcastMessage(string methodName) {
 			if (!activeInHierarchy) return;
-			Engine.Send(this, methodName, value);
-			foreach (Transform t in new List<Transform>(transform.children)) t.gameObject.BroadcastMessage(methodName, value, options);
+			Engine.Send(this, methodName, null);
+			foreach (Transform t in new List<Transform>(transform.children)) t.gameObject.BroadcastMessage(methodName);
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public static GameObject Find(string name) {
 			foreach (GameObject go in Engine.Objects()) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) {
 			GameObject[] all = FindGameObjectsWithTag(tag);
 			return all.Length > 0 ? all[0] : null;
@@ -173,27 +132,14 @@ namespace UnityEngine {
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Collider collider { get { return m_gameObject.collider; } }
-		public Camera camera { get { return m_gameObject.camera; } }
 		public Animation animation { get { return m_gameObject.animation; } }
-		public AudioSource audio { get { return m_gameObject.audio; } }
-		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public bool CompareTag(string t) { return m_gameObject.tag == t; }
-		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { m_gameObject.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component {
@@ -203,10 +149,6 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started;
-		public bool useGUILayout = true;
-		public static void print(object message) { Debug.Log(message); }
-		public void Invoke(string methodName, float time) { Engine.Later(this, methodName, time); }
-		public void CancelInvoke() { Engine.CancelLater(this); }
 	}
 
 	public class Transform : Component, IEnumerable {
@@ -216,8 +158,6 @@ namespace UnityEngine {
 		Transform m_parent;
 		internal List<Transform> children = new List<Transform>();
 
-		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
-		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
 		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
@@ -237,16 +177,6 @@ namespace UnityEngine {
 			m_parent = value;
 			if (value != null) value.children.Add(this);
 		}
-		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public Transform Find(string n) {
-			foreach (Transform c in children) if (c.name == n) return c;
-			return null;
-		}
-		public Transform FindChild(string n) { return Find(n); }
-		public bool IsChildOf(Transform p) { return this == p || (m_parent != null && m_parent.IsChildOf(p)); }
-		public void DetachChildren() { foreach (Transform c in new List<Transform>(children)) c.parent = null; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
 		public Vector3 position {
@@ -259,42 +189,19 @@ namespace UnityEngine {
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 local = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
 			return m_parent == null ? local : m_parent.TransformPoint(local);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			if (m_parent != null) p = m_parent.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(m_localRotation) * (p - m_localPosition);
 			return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space space) { position += space == Space.Self ? rotation * t : t; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space space) { Rotate(Quaternion.Euler(eulers), space); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(Quaternion.AngleAxis(angle, axis), Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space space) { Rotate(Quaternion.AngleAxis(angle, axis), space); }
-		void Rotate(Quaternion q, Space space) {
-			if (space == Space.Self) m_localRotation = m_localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void LookAt(Vector3 target) {
-			Vector3 f = (target - position).normalized;
-			if (f == Vector3.zero) return;
-			float yaw = Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg;
-			float pitch = -Mathf.Asin(f.y) * Mathf.Rad2Deg;
-			rotation = Quaternion.Euler(pitch, yaw, 0f);
-		}
-		public void LookAt(Transform target) { LookAt(target.position); }
+		/// <summary>Turns the object about its own axes.</summary>
+		public void Rotate(float x, float y, float z) { m_localRotation = m_localRotation * Quaternion.Euler(x, y, z); }
+		public void Rotate(Vector3 axis, float angle) { m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis); }
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's runtime services (UnityEngine namespace, Unity 4 API): Time, Input,
 // Event, Screen, Application, SystemInfo, Debug, PlayerPrefs (kept in a file), Resources (read from
-// Application.dataPath/Resources), GUI.Button, and the inspector attributes.
+// Application.dataPath/Resources), GUI.Button, and the HideInInspector attribute.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,18 +11,13 @@ namespace UnityEngine {
 	public static class Time {
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return time; } }
-		public static float timeScale = 1f;
 	}
 
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Plus = 43, Minus = 45, Equals = 61,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		None = 0, Return = 13, Space = 32, Plus = 43, Minus = 45, Equals = 61,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, PageUp = 280, PageDown = 281,
 	}
-	public enum EventType { MouseDown = 0, MouseUp = 1, MouseDrag = 3, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
+	public enum EventType { MouseDown = 0, KeyDown = 4, KeyUp = 5 }
 	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -31,17 +26,14 @@ namespace UnityEngine {
 		public static Event current { get; internal set; }
 		public EventType type;
 		public KeyCode keyCode;
-		public bool shift, alt, control;
+		public bool shift, alt;
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag; } }
-		public void Use() { }
 	}
 
 	public static class Input {
 		static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		public static DeviceOrientation deviceOrientation = DeviceOrientation.Unknown;
 		public static int touchCount { get { return 0; } }
-		public static Vector3 mousePosition = Vector3.zero;
 		internal static void Press(KeyCode k) { pressed.Add(k); }
 		internal static void Clear() { pressed.Clear(); down.Clear(); }
 		internal static void BeginFrame() { down = pressed; pressed = new HashSet<KeyCode>(); }
@@ -51,9 +43,7 @@ namespace UnityEngine {
 			if (name.Length == 1) name = name.ToUpperInvariant();
 			return Enum.TryParse(name, true, out k) && GetKeyDown(k);
 		}
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
 	}
 
 	public static class Screen {
@@ -61,51 +51,33 @@ namespace UnityEngine {
 		public static int height = 768;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
-		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
 	}
-
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
 
 	public static class Application {
 		/// <summary>The app's data folder; Resources are read from its Resources folder. Set by the host.</summary>
 		public static string dataPath = Path.Combine(AppContext.BaseDirectory, "Data");
-		public static string persistentDataPath { get { return PlayerPrefs.Folder(); } }
 		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate = -1;
 		public static void OpenURL(string url) { Console.WriteLine("[Application] OpenURL " + url); }
-		public static void Quit() { }
 	}
 
 	public static class SystemInfo {
 		/// <summary>The device model; reports this machine unless the host names another.</summary>
 		public static string deviceModel = Environment.MachineName;
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
-		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static bool supportsImageEffects { get { return true; } }
-		public static bool supportsRenderTextures { get { return true; } }
 	}
 
 	public static class Debug {
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine(message); }
-		public static void LogError(object message, Object context) { Console.WriteLine(message); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void Break() { }
 	}
 
 	/// <summary>Preferences kept in the file prefs.txt in the folder named by the environment variable
 	/// FLE_PREFS_DIR (default: the user's application-data folder, under FLE).</summary>
 	public static class PlayerPrefs {
 		static Dictionary<string, string> values;
-		internal static string Folder() {
+		static string Folder() {
 			string dir = Environment.GetEnvironmentVariable("FLE_PREFS_DIR");
 			if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "FLE");
 			return dir;
@@ -124,28 +96,18 @@ namespace UnityEngine {
 			return values;
 		}
 		static void Set(string key, string v) { Values()[key] = v; Save(); }
-		public static void Save() {
+		static void Save() {
 			Directory.CreateDirectory(Folder());
 			List<string> lines = new List<string>();
 			foreach (KeyValuePair<string, string> kv in Values()) lines.Add(Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value));
 			File.WriteAllLines(FilePath(), lines);
 		}
-		public static bool HasKey(string key) { return Values().ContainsKey(key); }
-		public static void DeleteKey(string key) { Values().Remove(key); Save(); }
-		public static void DeleteAll() { Values().Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) {
 			string v; int r;
 			return Values().TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : defaultValue;
 		}
-		public static float GetFloat(string key, float defaultValue) {
-			string v; float r;
-			return Values().TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : defaultValue;
-		}
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) {
 			string v;
 			return Values().TryGetValue(key, out v) ? v : defaultValue;
@@ -164,7 +126,6 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-		public static Object Load(string name, Type type) { Object o = Load(name); return type.IsInstanceOfType(o) ? o : null; }
 		public static void UnloadUnusedAssets() { }
 	}
 
@@ -172,7 +133,6 @@ namespace UnityEngine {
 		byte[] data;
 		public TextAsset(byte[] data) { this.data = data; }
 		public byte[] bytes { get { return data; } }
-		public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
 	}
 
 	public static class GUI {
@@ -184,12 +144,7 @@ namespace UnityEngine {
 			clickTaken = true;
 			return true;
 		}
-		public static void Label(Rect position, string text) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 }
