@@ -2,9 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
-/// <summary>The project's library calls: MiniJsonExtensions, MD5Wrapper and GA_User.</summary>
+/// <summary>The project's library calls: MiniJsonExtensions, MD5Wrapper, GA_User and ChapterDots.</summary>
 public class LibraryTests : Fresh {
 	[Fact]
 	public void ToJsonWritesHashtablesAndStringDictionaries() {
@@ -62,5 +63,27 @@ public class LibraryTests : Fresh {
 
 		Assert.Empty(GA_Queue.Items);
 		Assert.Contains("No data to send with NewUser event", output.ToString());
+	}
+
+	[Fact]
+	public void ChapterDotsDrawTheActiveDotLargerPunchItWhenItMovesAndHide() {
+		ChapterDots dots = new GameObject("Dots").AddComponent<ChapterDots>();
+		dots.matForDots = new Material(Shader.Find("Dots"));
+		Func<int, float> size = i => dots.dotsMesh.vertices[i * 4 + 1].x - dots.dotsMesh.vertices[i * 4].x;
+
+		dots.UpdateState(5, 2, true);
+		Assert.Equal(20, dots.dotsMesh.vertices.Length);
+		Assert.Equal(14f * 1.5f, size(2), 3);
+		Assert.Equal(14f, size(3), 3);
+
+		dots.UpdateState(5, 3, true);
+		for (int i = 0; i < 12; i++) Engine.Frame(1f / 60f);
+		Assert.True(size(3) > 14f * 1.5f + 1f);
+		for (int i = 0; i < 30; i++) Engine.Frame(1f / 60f);
+		Assert.Equal(14f * 1.5f, size(3), 3);
+		Assert.Equal(14f, size(2), 3);
+
+		dots.SetVisible(false);
+		Assert.False(dots.dotsGO.renderer.enabled);
 	}
 }

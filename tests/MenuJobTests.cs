@@ -163,6 +163,8 @@ public class MenuJobTests : AppTest {
 		printed = Printed(() => { AppScene.Click("Website Kevin Macleod"); AppScene.Click("Website Dan OConnor"); });
 		Assert.Contains("OpenURL http://incompetech.com", printed);
 		Assert.DoesNotContain("songwriter", printed);
+		AppScene.Run(10f);
+		Assert.Contains("OpenURL mailto:meditations_feedback@feedback.example", Printed(() => AppScene.Click("Feedback")));
 	}
 
 	[Fact]
@@ -241,11 +243,14 @@ public class MenuJobTests : AppTest {
 
 		Enter("Part1");
 		AppScene.Click("Play");
-		AppScene.Run(1f);
+		AppScene.Run(2f);
 		Engine.Pause(true);
+		AppScene.Run(3f);
 		Engine.Pause(false);
 		AppScene.Run(0.1f);
 		Assert.True(mm.IsPaused());
+		Assert.Equal("0:02", scene.gui.meditationTimerButton.Text);
+		Assert.InRange(mm.GetCurrentChapter().timeCurrent, 2f, 2.2f);
 		Assert.True(AppScene.IsShowing(scene.gui.playButton));
 	}
 }

@@ -1818,6 +1818,7 @@ public class MeMainGUI : MonoBehaviour {
 		}
 	
 		websiteReclickCountdown = defaultWebsiteReclickCountdown;
+		Application.OpenURL("mailto:" + MeUtils.EMAIL_FEEDBACK + "@" + MeUtils.EMAIL_SERVER);
 	}
 
 	/// <summary>

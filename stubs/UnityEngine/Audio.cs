@@ -50,7 +50,6 @@ namespace UnityEngine {
 		AudioClip m_clip;
 		bool playing;
 		float m_time;
-		internal bool appPaused;
 		public float volume = 1f;
 
 		public AudioClip clip { get { return m_clip; } set { m_clip = value; m_time = 0f; } }
@@ -76,7 +75,7 @@ namespace UnityEngine {
 		}
 
 		internal void Advance(float dt) {
-			if (!playing || appPaused || m_clip == null) return;
+			if (!playing || m_clip == null) return;
 			m_time += dt;
 			if (m_time < m_clip.length) return;
 			Console.WriteLine("[Audio] " + name + " reached the end of " + m_clip.name);

@@ -14,6 +14,7 @@ namespace UnityEngine {
 		static List<Object> toDestroy = new List<Object>();
 		static List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
 		static bool loading;
+		static bool appPaused;
 		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		internal static List<AudioSource> audioSources = new List<AudioSource>();
 		static List<Animation> animations = new List<Animation>();
@@ -25,6 +26,7 @@ namespace UnityEngine {
 		public static void Reset() {
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); toDestroy.Clear(); pendingAwake.Clear(); audioSources.Clear(); animations.Clear();
+			appPaused = false;
 			Time.time = 0f; Time.deltaTime = 0f;
 			Input.Clear();
 			PlayerPrefs.Reload();
@@ -120,8 +122,9 @@ namespace UnityEngine {
 			return l;
 		}
 
-		/// <summary>Runs one frame of dt seconds: audio clocks, Start for new scripts, then Update.</summary>
+		/// <summary>Runs one frame of dt seconds: audio clocks, Start for new scripts, then Update. An app in the background runs no frames.</summary>
 		public static void Frame(float dt) {
+			if (appPaused) return;
 			Time.deltaTime = dt;
 			Time.time += dt;
 			Input.BeginFrame();
@@ -167,8 +170,8 @@ namespace UnityEngine {
 
 		/// <summary>Sends OnApplicationPause(paused) to every live script.</summary>
 		public static void Pause(bool paused) {
+			appPaused = paused;
 			foreach (MonoBehaviour mb in Live()) Call(mb, "OnApplicationPause", paused);
-			foreach (AudioSource a in audioSources.ToArray()) a.appPaused = paused;
 		}
 
 		internal static void Animate(Animation a) { if (!animations.Contains(a)) animations.Add(a); }
