@@ -7,7 +7,10 @@ using UnityEngine;
 
 public partial class AppScene {
 	public MeditationManager manager;
+	/// <summary>The live GUI copy: the scene holds one per GUI_RES, and each copy's Start hides it unless it fits the screen.</summary>
 	public MeMainGUI gui;
+	MeMainGUI building;
+	List<UIButton> creditsLinks = new List<UIButton>();
 
 	/// <summary>The chapters' keys (resource, button and object names) and their types, in menu order.</summary>
 	static readonly string[] chapterKeys = { "Part1", "Part2", "Part3", "Bonus1", "Bonus2", "Bonus3", "Bonus4", "Bonus5", "Bonus6", "Credits" };
@@ -17,10 +20,17 @@ public partial class AppScene {
 		MeMainGUI.UI_BTN_TYPE.BONUS_FOUR, MeMainGUI.UI_BTN_TYPE.BONUS_FIVE, MeMainGUI.UI_BTN_TYPE.BONUS_SIX,
 		MeMainGUI.UI_BTN_TYPE.CREDITS };
 
-	/// <summary>Builds the main scene on an empty engine; Awake runs once all of it is in place.</summary>
+	/// <summary>Builds the main scene on an empty engine; Awake runs once all of it is in place, and in the
+	/// first frame each GUI copy's Start decides whether it is the live one.</summary>
 	public static AppScene Build() {
 		AppScene scene = new AppScene();
 		Engine.LoadScene(scene.BuildObjects);
+		Run(1f / 60f);
+		foreach (MeMainGUI copy in UnityEngine.Object.FindObjectsOfType(typeof(MeMainGUI))) {
+			if (copy.IsTheActiveGUI()) scene.gui = copy;
+		}
+		// The credits panels' links, which the copies share, go to the live copy.
+		foreach (UIButton link in scene.creditsLinks) link.scriptWithMethodToInvoke = scene.gui;
 		return scene;
 	}
 
@@ -41,7 +51,7 @@ public partial class AppScene {
 		b.Text = text;
 		if (method != null) {
 			b.methodToInvoke = method;
-			b.scriptWithMethodToInvoke = gui;
+			b.scriptWithMethodToInvoke = building;
 		}
 		return b;
 	}
@@ -50,9 +60,6 @@ public partial class AppScene {
 		GameObject holder = new GameObject("Main Script Holder");
 		manager = holder.AddComponent<MeditationManager>();
 		manager.currentAppVersion = "0.2";
-		GameObject guiGO = Make("GUI HD", holder.transform);
-		gui = guiGO.AddComponent<MeMainGUI>();
-		gui.desiredGuiRes = MeMainGUI.GUI_RES.HD;
 
 		manager.musicAudioSource = Make<AudioSource>("Music Source", holder.transform);
 		manager.voiceAudioSource = Make<AudioSource>("Voice Source", holder.transform);
@@ -92,8 +99,19 @@ public partial class AppScene {
 			fill.fillBackgroundMaterial = Mat("FillBackground");
 		}
 
-		// The EZ GUI root with its panels and controls.
+		// The EZ GUI root, with one GUI copy per resolution.
 		GameObject uiRoot = Make("UI Root", null);
+		foreach (MeMainGUI.GUI_RES res in Enum.GetValues(typeof(MeMainGUI.GUI_RES))) {
+			BuildGui(res, holder.transform, uiRoot);
+		}
+
+		BuildChapters();
+	}
+
+	/// <summary>One GUI copy: its MeMainGUI with its own panels and controls, for one GUI_RES.</summary>
+	void BuildGui(MeMainGUI.GUI_RES res, Transform holder, GameObject uiRoot) {
+		MeMainGUI gui = building = Make<MeMainGUI>("GUI " + res, holder);
+		gui.desiredGuiRes = res;
 		gui.uiRoot = uiRoot;
 		Transform ui = uiRoot.transform;
 		gui.mainMenuPanel = Make<UIBistateInteractivePanel>("Main Menu Panel", ui);
@@ -101,12 +119,9 @@ public partial class AppScene {
 		gui.meditationTopPanel = Make<UIBistateInteractivePanel>("Meditation Top Panel", gui.meditationPanel.transform);
 		gui.meditationBottomPanel = Make<UIBistateInteractivePanel>("Meditation Bottom Panel", gui.meditationPanel.transform);
 		gui.meditationCenterPanel = Make<UIBistateInteractivePanel>("Meditation Center Panel", gui.meditationPanel.transform);
-		manager.highresMainMenuPanel = gui.mainMenuPanel.gameObject;
-		manager.highresMeditationMenuPanel = gui.meditationPanel.gameObject;
 
 		Transform menu = gui.mainMenuPanel.transform;
 		gui.mainMenuDragControl = Button("Menu Drag Control", menu, null, "");
-		manager.highresMainMenuDragControl = gui.mainMenuDragControl.gameObject;
 		gui.chapterSelectLeftButton = Button("Left", menu, "DoLeftChapterPressed", "<");
 		gui.chapterSelectRightButton = Button("Right", menu, "DoRightChapterPressed", ">");
 		gui.menuReviewButton = Button("Review", menu, "DoReviewPressed", "Review");
@@ -120,6 +135,7 @@ public partial class AppScene {
 		gui.menuPanelBannerTitle = Button("Title", menu, "DoResetEnabledMeditations", "Title");
 		gui.menuChapterSelectListBackdrop = Button("Chapter List Backdrop", menu, null, "");
 		gui.menuEndPlayfulModeButton = Button("End Playful", ui, "DoSecretPlayfulButton", "");
+		gui.menuEndPlayfulModeButton.Hide(true);
 		gui.menuChapterSelectList = Make<UIScrollList>("Chapter List", menu);
 
 		Transform med = gui.meditationPanel.transform;
@@ -132,6 +148,7 @@ public partial class AppScene {
 		gui.meditationTimerButton = Button("Timer", gui.meditationBottomPanel.transform, null, "0:00");
 		gui.musicTitleButton = Button("Music Title", gui.meditationBottomPanel.transform, null, "");
 		gui.meditationLoadingButton = Button("Loading", ui, null, "Loading");
+		gui.meditationLoadingButton.Hide(true);
 
 		gui.selectionParticleSystem = Make<ParticleSystem>("Selection Particles", null);
 		gui.selectionParticleSystem.gameObject.AddComponent<Renderer>().material = Mat("SelectionParticles");
@@ -139,7 +156,14 @@ public partial class AppScene {
 		gui.gigisLevelDots = Make<GardavioLevelDots>("Level Dots", null);
 		gui.gigisLevelDots.matForDots = Mat("Dots");
 
-		BuildChapters();
+		GameObject menuPanel = gui.mainMenuPanel.gameObject, medPanel = gui.meditationPanel.gameObject, drag = gui.mainMenuDragControl.gameObject;
+		if (res == MeMainGUI.GUI_RES.LOWRES) {
+			manager.lowresMainMenuPanel = menuPanel; manager.lowresMeditationMenuPanel = medPanel; manager.lowresMainMenuDragControl = drag;
+		} else if (res == MeMainGUI.GUI_RES.HD) {
+			manager.highresMainMenuPanel = menuPanel; manager.highresMeditationMenuPanel = medPanel; manager.highresMainMenuDragControl = drag;
+		} else {
+			manager.twoXresMainMenuPanel = menuPanel; manager.twoXresMeditationMenuPanel = medPanel; manager.twoXresMainMenuDragControl = drag;
+		}
 	}
 
 	void BuildChapters() {
@@ -227,17 +251,23 @@ public partial class AppScene {
 		chapter.visualDefault = visual;
 		if (creditsVisual != null) {
 			MeVisualCredits credits = (MeVisualCredits)creditsVisual;
-			credits.uiCreditsPanelHD = Make<UIBistateInteractivePanel>("Credits Panel", gui.uiRoot.transform);
-			Transform panel = credits.uiCreditsPanelHD.transform;
-			Button("Website", panel, "DoWebsitePressed", "Website");
-			Button("Website Virginia Pilot", panel, "DoWebsiteVirginiaPilotPressed", "Virginia Pilot");
-			Button("Website Jimmy Gelhar", panel, "DoWebsiteJimmyGelharPressed", "Jimmy Gelhar");
-			Button("Website Kevin Macleod", panel, "DoWebsiteKevinMacleodPressed", "Kevin Macleod");
-			Button("Website Dan OConnor", panel, "DoWebsiteDanOConnorPressed", "Dan O'Connor");
-			Button("Feedback", panel, "DoSendFeedbackEmail", "Feedback");
+			credits.uiCreditsPanelHD = CreditsPanel("Credits Panel");
+			credits.uiCreditsPanelLowRes = CreditsPanel("Credits Panel LowRes");
 			((MeditationCredits)chapter).creditsVisual = creditsVisual;
 		}
 		return chapter;
+	}
+
+	/// <summary>A credits panel with its link buttons; Build points them at the live GUI copy.</summary>
+	UIBistateInteractivePanel CreditsPanel(string name) {
+		UIBistateInteractivePanel panel = Make<UIBistateInteractivePanel>(name, GameObject.Find("UI Root").transform);
+		creditsLinks.Add(Button("Website", panel.transform, "DoWebsitePressed", "Website"));
+		creditsLinks.Add(Button("Website Virginia Pilot", panel.transform, "DoWebsiteVirginiaPilotPressed", "Virginia Pilot"));
+		creditsLinks.Add(Button("Website Jimmy Gelhar", panel.transform, "DoWebsiteJimmyGelharPressed", "Jimmy Gelhar"));
+		creditsLinks.Add(Button("Website Kevin Macleod", panel.transform, "DoWebsiteKevinMacleodPressed", "Kevin Macleod"));
+		creditsLinks.Add(Button("Website Dan OConnor", panel.transform, "DoWebsiteDanOConnorPressed", "Dan O'Connor"));
+		creditsLinks.Add(Button("Feedback", panel.transform, "DoSendFeedbackEmail", "Feedback"));
+		return panel;
 	}
 
 	// ---- what the host does with the scene ----

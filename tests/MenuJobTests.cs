@@ -30,13 +30,25 @@ public class MenuJobTests : AppTest {
 	public void DeviceClassComesFromTheScreenAndOnlyTheLiveCopyActs() {
 		Start();
 		Assert.Equal(MeUtils.DeviceType.IPAD1_OR_BETTER, MeUtils.currentDeviceType);
-		Engine.Reset();
-		Screen.width = 480;
-		Screen.height = 320;
-		Start();
-		Assert.Equal(MeUtils.DeviceType.IPHONE_OLD, MeUtils.currentDeviceType);
-		Assert.False(scene.gui.mainMenuPanel.IsShowing);
-		Assert.Equal(0, scene.gui.menuChapterSelectList.Count);
+		Assert.Equal(MeMainGUI.GUI_RES.HD, scene.gui.desiredGuiRes);
+		foreach (var (width, height, device, res) in new[] {
+			(480, 320, MeUtils.DeviceType.IPHONE_OLD, MeMainGUI.GUI_RES.LOWRES),
+			(2048, 1536, MeUtils.DeviceType.IPAD3, MeMainGUI.GUI_RES.TWO_X) }) {
+			Engine.Reset();
+			Screen.width = width;
+			Screen.height = height;
+			Start(MeUtils.PLAYER_PREF_PART1_DONE, MeUtils.PLAYER_PREF_PART2_DONE, MeUtils.PLAYER_PREF_PART3_DONE);
+			Assert.Equal(device, MeUtils.currentDeviceType);
+			Assert.Equal(res, scene.gui.desiredGuiRes);
+			Assert.True(scene.gui.mainMenuPanel.IsShowing);
+			Assert.Contains("Part1 [Part 1]", AppScene.Screen(scene));
+			Assert.False(mm.highresMainMenuPanel.activeInHierarchy);
+			Assert.False(mm.highresMainMenuPanel.GetComponent<UIBistateInteractivePanel>().IsShowing);
+
+			AppScene.Run(8f);
+			Enter("Credits");
+			Assert.Contains("OpenURL http://www.feedback.example", Printed(() => AppScene.Click("Website")));
+		}
 	}
 
 	[Fact]
