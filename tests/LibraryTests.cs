@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -52,17 +51,10 @@ public class LibraryTests : Fresh {
 
 	[Fact]
 	public void NewUserWithNothingToSendOnlyWarns() {
-		TextWriter before = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try {
-			new GA_User().NewUser(GA_User.Gender.Unknown, 0, null);
-		} finally {
-			Console.SetOut(before);
-		}
+		string printed = Printed(() => new GA_User().NewUser(GA_User.Gender.Unknown, 0, null));
 
 		Assert.Empty(GA_Queue.Items);
-		Assert.Contains("No data to send with NewUser event", output.ToString());
+		Assert.Contains("No data to send with NewUser event", printed);
 	}
 
 	[Fact]
