@@ -47,6 +47,9 @@ public class GardavioLevelDots : MonoBehaviour {
 
 	public void Cleanup() {
 		isCurrentlyPunchingScale = false;
+		if(dotsMesh != null) {
+			GameObject.Destroy(dotsMesh);
+		}
 		dotsMesh = null;
 		verts = null;
 		uvs = null;

@@ -81,7 +81,10 @@ public class ChapterDots : MonoBehaviour
     public void Cleanup()
     {
         isCurrentlyPunchingScale = false;
-        // Should we set it to null and also recreate a new one?
+        if (dotsMesh != null)
+        {
+            Destroy(dotsMesh);
+        }
         dotsMesh = null;
         verts = null;
         uvs = null;

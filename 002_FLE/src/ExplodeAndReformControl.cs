@@ -83,6 +83,9 @@ public class ExplodeAndReformControl {
 	}
 	
 	public void Cleanup() {
+		if (explosionMesh != null) {
+			GameObject.Destroy(explosionMesh);
+		}
 		explosionMesh = null;
 		
 		if (explosionGO != null) {

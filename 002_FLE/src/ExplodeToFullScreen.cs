@@ -73,6 +73,9 @@ public class ExplodeToFullScreen : MonoBehaviour {
 	public float startHalfHeight;
 	
 	public void Cleanup() {
+		if (explosionMesh != null) {
+			GameObject.Destroy(explosionMesh);
+		}
 		explosionMesh = null;
 		
 		if (explosionGO != null) {
@@ -80,6 +83,9 @@ public class ExplodeToFullScreen : MonoBehaviour {
 		}
 		explosionGO = null;
 		
+		if (backgroundMesh != null) {
+			GameObject.Destroy(backgroundMesh);
+		}
 		backgroundMesh = null;
 		
 		if (backgroundGO != null) {
@@ -176,8 +182,7 @@ public class ExplodeToFullScreen : MonoBehaviour {
 		
 		for (int widthI = 0; widthI < numUnitsWide; widthI ++) {
 			
-			// The (widthI-1) offset shifts every column one tile left of the grid's left edge.
-			horizontalStartPosition = -Vector3.right * (extraW/2f) + xPosPerUnit * (widthI-1);
+			horizontalStartPosition = -Vector3.right * (extraW/2f) + xPosPerUnit * widthI;
 			
 			for (int heightI = 0; heightI < numUnitsHigh; heightI ++) {			
 				Vector3 verticalStartPosition = Vector3.up * (extraH/2f) - yPosPerUnit * (heightI+1);

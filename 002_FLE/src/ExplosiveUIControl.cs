@@ -55,6 +55,10 @@ public class ExplosiveUIControl
 
     public void Cleanup() 
     {
+        if(explosionMesh != null )
+        {
+            UnityEngine.Object.Destroy(explosionMesh);
+        }
         explosionMesh= null;
         if(explosionGO != null )
         {
@@ -173,12 +177,13 @@ public class ExplosiveUIControl
                             // Each quad spans twice the tile step in each axis, centred on its
                             // grid cell, so neighbouring tiles overlap by half a tile on every
                             // side.
-                            verts[vertIndex] = topLeftPos + topPos - .5f * xPosPerUnit - .5f * yPosPerUnit;
-                            verts[vertIndex+1] = topRightPos + topPos + 0.5f * xPosPerUnit - .5f * yPosPerUnit;
-                            verts[vertIndex+2] = topLeftPos + bottomPos - .5f * xPosPerUnit + .5f * yPosPerUnit;
-                            verts[vertIndex+3] = topRightPos + bottomPos + 0.5f * xPosPerUnit + .5f * yPosPerUnit;
+                            verts[vertIndex] = topLeftPos + bottomPos - .5f * xPosPerUnit - .5f * yPosPerUnit;
+                            verts[vertIndex+1] = topRightPos + bottomPos + 0.5f * xPosPerUnit - .5f * yPosPerUnit;
+                            verts[vertIndex+2] = topLeftPos + topPos - .5f * xPosPerUnit + .5f * yPosPerUnit;
+                            verts[vertIndex+3] = topRightPos + topPos + 0.5f * xPosPerUnit + .5f * yPosPerUnit;
 
-                            explosionUnits[index].startTopLeftPos = verts[vertIndex];
+                            // Update widens the quad from the cell's bottom left corner.
+                            explosionUnits[index].startTopLeftPos = topLeftPos + bottomPos;
 
             
                             // The UVs reach half a tile beyond each edge, matching the widened
@@ -245,10 +250,8 @@ public class ExplosiveUIControl
             explosionGO.transform.position = position;
             explosionGO.AddComponent<MeshFilter>().mesh = explosionMesh;
             MeshRenderer meshRenderer = explosionGO.AddComponent<MeshRenderer>();
-            // This writes the button texture into the shared renderMaterial asset itself, before
-            // the renderer copies it.
-            renderMaterial.mainTexture = btnMaterial.mainTexture;
             meshRenderer.material = renderMaterial;
+            meshRenderer.material.mainTexture = btnMaterial.mainTexture;
             meshRenderer.material.SetColor("_Color", particleColor);
             meshRenderer.material.SetFloat("_FinalAlpha", 1.0f);
             meshRenderer.material.SetFloat("_ColorWeight", 0.0f);

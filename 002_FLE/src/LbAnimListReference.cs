@@ -37,10 +37,15 @@ public class LbAnimListReference : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Clears the back-pointer so the scene object does not keep pointing at a destroyed entry.
+	/// Takes this entry's input delegate off the scene object's button and clears the back-pointer,
+	/// so the scene object does not keep pointing at a destroyed entry.
 	/// </summary>
 	public void OnDestroy()
 	{
+		if (delegateActive)
+		{
+			ClearInputDelegate();
+		}
 		if (m_reference != null)
 		{
 			m_reference.listRefPointingToMe = null;

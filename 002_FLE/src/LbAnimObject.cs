@@ -1316,6 +1316,12 @@ public class LbAnimObject : MonoBehaviour
             hiddenStateCurrent = newValue;
             ShowOrHideAnimObject();
 
+			// A SHOWING key, new or flipped, marks the object used.
+			if (newValue == LbAnimStateHide.LbHiddenValue.SHOWING)
+			{
+				m_isUsedThisChapter = true;
+			}
+
             int foundIndex = 0;
             LbAnimStateHide existingState = GetAnimObjectForTime(hiddenStates, timeIndexCurrent, ref foundIndex) as LbAnimStateHide;
             if (existingState != null && existingState.timeIndex == timeIndexCurrent)
@@ -1325,13 +1331,6 @@ public class LbAnimObject : MonoBehaviour
             }
             else
             {
-				// Only a newly inserted SHOWING key marks the object used. Flipping an existing
-				// key to SHOWING does not.
-				if (newValue == LbAnimStateHide.LbHiddenValue.SHOWING)
-				{
-					m_isUsedThisChapter = true;
-				}
-				
                 LbAnimStateHide newState = CreateNewHideState(timeIndexCurrent, newValue);
 
                 int insertArrayIndex = FindInsertArrayIndex(hiddenStates, timeIndexCurrent);
@@ -1502,7 +1501,8 @@ public class LbAnimObject : MonoBehaviour
 
         scaleCurrentState.startValue = new Vector3(1.0f, 1.0f, 1.0f);
         scaleCurrentState.endValue = scaleCurrentState.startValue;
-        transform.localScale = scaleCurrentState.startValue;
+        scaleCurrentLocal = scaleCurrentState.startValue;
+        UpdateLocalScale();
     }
 
     protected void SlideStatesForwardOneFrame(List<LbAnimStateBase> states, int startingTimeIndex, int amountToSlide, string debugLabel)

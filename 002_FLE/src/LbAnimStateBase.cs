@@ -95,7 +95,7 @@ public class LbAnimStateBase : ISerializable
 	{
 		m_timeIndex = newTimeIndex;
 		m_startTime = GetStartTimeForIndex(timeIndex) + 0.00001f;
-		m_endTime = m_startTime + SECONDS_PER_SLICE - 0.00001f;
+		m_endTime = GetStartTimeForIndex(timeIndex) + SECONDS_PER_SLICE - 0.00001f;
 	}
 		
 	/// <summary>

@@ -897,6 +897,10 @@ public class LbChapterAnim : MeScriptBase
 			int numImagesRead = 0;
 			int numFacesRead = 0;
 
+			// A file that breaks off mid-read keeps what was read; the stream is closed and the
+			// cleanup below still runs.
+			try
+			{
 			LbChapterAnimHeaderInfo headerInfo = (LbChapterAnimHeaderInfo)formatter.Deserialize(stream);
 			for (int z = 0; z < headerInfo.numAnimObjects; z++)
 			{
@@ -1009,8 +1013,15 @@ public class LbChapterAnim : MeScriptBase
 					numFacesRead += 1;
 				}
 			}
-
-			stream.Close();
+			}
+			catch (Exception e)
+			{
+				Debug.Log("FAILED TO READ FILE with error[" + e.GetType() + "]. Keeping what was read.");
+			}
+			finally
+			{
+				stream.Close();
+			}
 		}
 
 		// cleanup (post load) stuff - this makes sure that objects that don't have any 

@@ -24,9 +24,9 @@ public class MeCircles1 : MeVisualBase
 		Vector.SetCamera();
 		Camera cur = Vector.GetCamera();
 		
-		// Only an active visual owns the camera target; paused output goes to the offscreen
-		// texture so the plane keeps its last accumulated image.
-		if( isActive && cur != null ) {
+		// Only an active visual drawing into the texture owns the camera target; paused output goes
+		// to the offscreen texture so the plane keeps its last accumulated image.
+		if( isActive && accumulateInTexture && cur != null ) {
 			if( isPaused ) {
 				cur.targetTexture = renderTextureOffscreen;
 			} else {
@@ -37,8 +37,8 @@ public class MeCircles1 : MeVisualBase
 	
 	public override void ResetEverything() {
 		base.ResetEverything();
-		// Intensity is forced to HIGH before the reset, so a reset always returns to texture
-		// accumulation.
+		// Intensity is forced to HIGH before the reset, so a reset returns to texture accumulation
+		// wherever a flat plane shows it.
 		visualIntensity = meIntensity.HIGH;
 		ResetInternals();
 	}
@@ -49,7 +49,7 @@ public class MeCircles1 : MeVisualBase
 		// Set whether we're drawing the circle to a flat texture on a quad that's imposed onto the world, 
 		// which is pretty memory/GPU intesnive, or to actual lines in the game which are way more flexible in terms of performance
 		// but these pieces of art/geometery can be fond of it they do not fit IN the world.  They can look goofy.
-		accumulateInTexture = ( visualIntensity == meIntensity.HIGH );
+		accumulateInTexture = ( visualIntensity == meIntensity.HIGH ) && flatPlane != null;
 		
 		// Start up our circles
 		for( int nI = 0; nI < circles.Length; ++nI ) {
@@ -99,8 +99,8 @@ public class MeCircles1 : MeVisualBase
 				circles[nI].CleanUpAndDelete();
 			}
 			
-			// Kill plane image
-			if( flatPlane != null ) {
+			// Kill plane image, unless another visual has put its own material on the plane since
+			if( flatPlane != null && flatPlane.renderer.material == planeMaterial ) {
 				flatPlane.renderer.enabled = false;
 				flatPlane.renderer.material = null;
 			}
@@ -123,7 +123,7 @@ public class MeCircles1 : MeVisualBase
 		
 		// Swapping targets only on a real pause change avoids redirecting a camera this visual
 		// does not own.
-		if( isActive && wasPaused != isPaused && cur != null ) {
+		if( isActive && accumulateInTexture && wasPaused != isPaused && cur != null ) {
 			if( isPaused ) {
 				cur.targetTexture = renderTextureOffscreen;
 			} else {

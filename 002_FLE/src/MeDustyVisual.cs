@@ -193,7 +193,7 @@ public class MePointInsideCircle {
 		}
 
 		// The return value is discarded, so activityTime is not clamped here.
-		Mathf.Clamp( activityTime, -mySleepTime, myMaxLife);
+		activityTime = Mathf.Clamp( activityTime, -mySleepTime, myMaxLife);
 
 
 		CalculateAlpha();
@@ -316,8 +316,7 @@ public class MeCirclesBlendShape {
 		myTransform = new GameObject();
 
 		
-		// With an empty array, two default colours are used. alternateColors must still have at
-		// least one entry, and colors[1] requires two or more entries.
+		// With an empty array, two default colours are used.
 		if( colors.Length == 0 ) {
 			Debug.Log ("No colors defined. Using 2 defaults.");
 			colors = new Color[2];
@@ -326,8 +325,10 @@ public class MeCirclesBlendShape {
 			chanceForAltColor = 0f;
 		} 
 		colorStart = colors[0];
-		colorEnd = colors[1];
+		colorEnd = colors[1 % colors.Length];
 		colorCurrent = colors[0];
+		// Without an alternate for each colour, the colours stand in as their own alternates.
+		if( alternateColors.Length < colors.Length ) alternateColors = colors;
 		colorCurrentAlternate = alternateColors[0];
 		colorEndIndex = 1;
 		

@@ -105,19 +105,22 @@ public void RestartLine(String lineName) {
 	centerStart = new Vector2(x,y);
 	centerEnd   = new Vector2(x,y);
 	centerCurrent = new Vector2(x,y);
+	// The start shape is built at the stored end size, so it takes the size centred here.
+	screenSizeEnd = size;
 
-	//generate points
-	SetupBothShapes();
-	
 	//generate colors
 	if(colors.Length == 0) {
 		colors = new Color[2];
 		colors[0] = Color.white;
 		colors[1] = Color.green;
 	}
-	colorEndIndex = 1;
+
+	//generate points
+	SetupBothShapes();
+	
+	colorEndIndex = 1 % colors.Length;
 	colorStart   = colors[0];
-	colorEnd     = colors[1];
+	colorEnd     = colors[colorEndIndex];
 	colorCurrent = colors[0];
 	
 	//cycle in/hold/fade,repeat
@@ -182,8 +185,8 @@ public void SetupBothShapes() {
 	MakeRandomShape(ref pointsEnd,  ref centerEnd,  ref screenSizeEnd,  ref widthsEnd,  false);
 
 	colorStart = colors[0];
-	colorEnd   = colors[1];
-	colorEndIndex = 1;
+	colorEnd   = colors[1 % colors.Length];
+	colorEndIndex = 1 % colors.Length;
 	
 	shapeCycle = 0;
 }

@@ -775,9 +775,8 @@ public class MeMainGUI : MonoBehaviour {
 		mm.fillScreenFromMainMenuControl.numUnitsWide = wide;
 		mm.fillScreenFromMainMenuControl.numUnitsHigh = highRes;
 		mm.fillScreenFromMainMenuControl.timeToFinish = mm.explodeToFullMaxTime;
-		// Fills in the chosen chapter's initial color. explosionUIControl.selectedChapterData must
-		// be set before this runs, or this line throws.
-		mm.fillScreenFromMainMenuControl.drawColor = explosionUIControl.selectedChapterData.initialChapterColor;		// mm.backgroundColorInitial
+		// Fills in the chosen chapter's initial color, or black for a meditation with no chapter entry.
+		mm.fillScreenFromMainMenuControl.drawColor = explosionUIControl.selectedChapterData != null ? explosionUIControl.selectedChapterData.initialChapterColor : Color.black;		// mm.backgroundColorInitial
 		mm.fillScreenFromMainMenuControl.fillBackground = true;
 		mm.fillScreenFromMainMenuControl.ComputeCenterValues();
 		mm.fillScreenFromMainMenuControl.Setup();
@@ -2152,6 +2151,7 @@ public class MeMainGUI : MonoBehaviour {
 			return;
 		}
 
+		explosionUIControl.selectedChapterData = null;
 		HandleMeditationPressed(MeditationManager.GetInstance().menuReadyMeditation);
 	}
 	
@@ -2168,6 +2168,7 @@ public class MeMainGUI : MonoBehaviour {
 			return;
 		}
 		
+		explosionUIControl.selectedChapterData = null;
 		HandleMeditationPressed(MeditationManager.GetInstance().menuWaitingMeditation);
 	}
 
@@ -2187,6 +2188,7 @@ public class MeMainGUI : MonoBehaviour {
 			return;
 		}
 		
+		explosionUIControl.selectedChapterData = null;
 		HandleMeditationPressed(MeditationManager.GetInstance().menuReadyFastChapter);
 
 	}
@@ -2207,6 +2209,7 @@ public class MeMainGUI : MonoBehaviour {
 			return;
 		}
 		
+		explosionUIControl.selectedChapterData = null;
 		HandleMeditationPressed(MeditationManager.GetInstance().menuBonusMenuChapter);
 	}
 
@@ -3318,8 +3321,8 @@ public class MeMainGUI : MonoBehaviour {
 		if(isModeRotation) {
 			devRotationControl.Hide(false);
 			// The rotation widget is placed from the touch point, offset by 128 pixels and half
-			// the screen height.
-			devRotationControl.transform.position = new Vector3(cur.x - 128f - Screen.height / 2f, cur.y + 128f - Screen.height / 2f, 0);
+			// the screen size.
+			devRotationControl.transform.position = new Vector3(cur.x - 128f - Screen.width / 2f, cur.y + 128f - Screen.height / 2f, 0);
 			devRotationControl.transform.localEulerAngles = new Vector3(0, 0, 0);
 			
 		}

@@ -776,8 +776,11 @@ public class MeMenuBackgroundAnimShape : MonoBehaviour {
         }
 
 		colorStart = colors[0];
-		colorEnd = colors[1];
+		colorEnd = colors[1 % colors.Length];
 		colorCurrent = colors[0];
+        // Without an alternate for each colour, the colours stand in as their own alternates.
+        if (alternateColors.Length < colors.Length)
+            alternateColors = colors;
         colorCurrentAlternate = alternateColors[0];
 		colorEndIndex = 1;
 		
@@ -850,7 +853,7 @@ public class MeMenuBackgroundAnimShape : MonoBehaviour {
 		float timePerColor = this.colorLoopTime / (colors.Length+1);
         // A particle's colour is only picked at respawn (see UpdatePoint), so a colour change
         // takes effect gradually.
-        int colorIndex1 = (int)((curTime / timePerColor) % (this.colorLoopTime));
+        int colorIndex1 = (int)((curTime % this.colorLoopTime) / timePerColor);
         colorIndex1 = colorIndex1 % colors.Length;
 
         this.colorCurrent = this.colors[colorIndex1];

@@ -130,8 +130,6 @@ public class MeMenuBackgroundBlendShape {
 		if( myTransform != null ) UnityEngine.Object.Destroy( myTransform );
 		myTransform = new GameObject();
 		
-		// alternateColors is not given defaults here, so it needs at least one entry and, for
-		// colour cycling, as many as colors.
 		if( colors.Length == 0 ) {
 			Debug.Log( "No colors defined. Using 2 defaults." );
 			colors = new Color[2];
@@ -141,8 +139,10 @@ public class MeMenuBackgroundBlendShape {
 		}
 		
 		colorStart = colors[0];
-		colorEnd = colors[1];
+		colorEnd = colors[1 % colors.Length];
 		colorCurrent = colors[0];
+		// Without an alternate for each colour, the colours stand in as their own alternates.
+		if( alternateColors.Length < colors.Length ) alternateColors = colors;
 		colorCurrentAlternate = alternateColors[0];
 		
 		colorEndIndex = 1;
@@ -215,7 +215,7 @@ public class MeMenuBackgroundBlendShape {
 		barrierTime = colorLoopTime / ( colors.Length + 1 );
 		// Each colour holds for colorLoopTime/(count+1), e.g. 30/(3+1) = 7.5 s; the modulo on the
 		// index wraps it back into the array.
-		int currentIndex = ( int )( curTime / barrierTime % colorLoopTime );
+		int currentIndex = ( int )( curTime % colorLoopTime / barrierTime );
 		int nextIndex = currentIndex + 1;
 		
 		currentIndex %= colors.Length;

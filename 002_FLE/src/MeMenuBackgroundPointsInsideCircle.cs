@@ -184,7 +184,7 @@ public class MeMenuBackgroundPointsInsideCircle {
 			currentPos += currentOutVel * deltaTime;
 		}
 		
-		Mathf.Clamp( activityTime, -mySleepTime, myMaxLife );
+		activityTime = Mathf.Clamp( activityTime, -mySleepTime, myMaxLife );
 		
 		if( mySpecialFadeOutCountdown > 0f ) {
 			// This countdown uses engine frame time, not the scaled delta passed in.

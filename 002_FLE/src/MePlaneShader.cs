@@ -47,9 +47,8 @@ override public void SetActive(bool newValue, float timeOffset) {
 		}
 	} else {
 		//turn off visibility
-		if(flatPlane != null) {
-			// Clearing the material detaches it from the shared plane while another visual may use
-			// it.
+		// The shared plane is left alone once another visual has put its own material on it.
+		if(flatPlane != null && flatPlane.renderer.material == _myMaterial) {
 			flatPlane.renderer.material = null;
 			flatPlane.renderer.enabled = false;
 		}
@@ -63,6 +62,7 @@ override public void SetActive(bool newValue, float timeOffset) {
 //--------------------------------------------------------
 override public void DoUpdate (float timeDelta) {
 	base.DoUpdate(timeDelta);
+	if(_myMaterial == null) return;
 
 	// The shader gets time slowed by 20, plus a sine of time over 8, so one sine period lasts
 	// about 50 seconds (2π × 8).
@@ -74,6 +74,7 @@ override public void DoJumpToTime(float newTime, float deltaTime) {
 	// A jump sets the shader inputs directly from the new time, using the same scaling as
 	// DoUpdate.
 	timeCurrent = newTime;
+	if(_myMaterial == null) return;
 	_myMaterial.SetFloat("_ElapsedTime",timeCurrent / 20f);
 	_myMaterial.SetFloat("_ElapsedSinTime",Mathf.Sin(timeCurrent / 8.0f));
 }

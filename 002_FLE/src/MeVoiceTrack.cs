@@ -406,6 +406,7 @@ public class MeVoiceTrack : MeScriptBase
 				{
 					// The timeOffset is within the segment[i]!
 					foundCorrectSegment = true;
+					isCompletelyFinished = false;
 					curSegmentIndex = i;
 					
 					float startTimeWithinSegment = timeOffset - prevTime;
@@ -417,6 +418,7 @@ public class MeVoiceTrack : MeScriptBase
 			if (foundCorrectSegment == false)
 			{
 				// If we skip past the end...
+				curSegmentIndex = segments.Length - 1;
 				MakeActiveSegment(segments[segments.Length - 1], 0.0f);
 			}
 		}

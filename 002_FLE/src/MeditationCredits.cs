@@ -43,11 +43,8 @@ public class MeditationCredits : MeditationBase {
 		}
 	} 
 
-	/// <summary>
-	/// Does not call base, so the current visual and animation are not told about resolution
-	/// changes here.
-	/// </summary>
 	public override void HandleResolutionChange() {
+		base.HandleResolutionChange();
 		if( creditsVisual != null ) {
 			creditsVisual.HandleResolutionChange();
 		}

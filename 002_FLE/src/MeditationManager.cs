@@ -351,7 +351,6 @@ public class MeditationManager : MonoBehaviour {
 	public void ResetAudioVisualization()
 	{
 		_outputArrayCompressed = null;
-		_audioViewTransform = null;
 		_audioViewPointsCurrent = null;
 		// Both VectorLines must be destroyed before their point arrays are replaced, because each
 		// line is built around a specific array.
@@ -364,6 +363,7 @@ public class MeditationManager : MonoBehaviour {
 		if ( _audioViewTransform != null) {
 			GameObject.Destroy(this._audioViewTransform);
 		}
+		_audioViewTransform = null;
 		_audioViewTimeIndicatorLinePoints = null;
 		_audioViewPointsCurrent = null;
 		
@@ -1064,9 +1064,9 @@ public class MeditationManager : MonoBehaviour {
 			displayedHeadphonesSuggestion = false;
 		}
 		SavePlayerPrefs();
+		UpdateStatusOfAllChapters();
 		
 		// If the selected chapter is no longer unlocked after the reset, the selection is dropped.
-		// isMenuActionReady is only recomputed on the next UpdateStatusOfAllChapters.
 		if( curUIChapterSelection != null && !isMenuActionReady[(int)curUIChapterSelection.chapterType] ) {
 			curUIChapterSelection = null;
 		} 

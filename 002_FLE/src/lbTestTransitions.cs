@@ -62,10 +62,13 @@ public class lbTestTransitions : MonoBehaviour
         
         if(Input.GetKeyDown(KeyCode.LeftArrow))
         {
+	        objectList[targetObject].gameObject.SetActiveRecursively(false);
 	        if ((targetObject -= 1) < 0) {
 		        // Wraps a step below 0 to the last index, e.g. 4 objects give (4 - 1) % 4 = 3.
 		        targetObject = (objectList.Length - Mathf.Abs(targetObject)) % objectList.Length;
 	        }
+	        objectList[targetObject].gameObject.SetActiveRecursively(true);
+	        currentTransition = new ScaleTransition(objectList[targetObject], transitionDuration);
         }
 
         if(incoming)
