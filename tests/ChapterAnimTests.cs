@@ -277,6 +277,24 @@ public class ChapterAnimTests : Fresh, IDisposable {
 	}
 
 	[Fact]
+	public void ShowingAtTheFirstFrameAndResettingTheScaleKeyTheObjectForPlayback() {
+		EnterPartOne();
+		LbAnimObject guide = Obj("anim_guide");
+		guide.PrepForReload();
+		guide.AddPosFromLoad(Pos(10, 0f, 0f, 100f, 40f));
+		guide.AddHiddenFromLoad(Hide(0, HIDDEN));
+		guide.PostReloadCleanup();
+		guide.DoJumpToTime(0f);
+		guide.DoDevShowObject();
+		guide.DoJumpToTime(1.05f);
+		AssertNear(new Vector3(50f, 20f, -1f), guide.transform.position);
+
+		guide.SetScaleToScreen(new Vector3(2f, 2f, 1f));
+		guide.DevScaleDefault();
+		AssertNear(Vector3.Scale(new Vector3(2f, 2f, 1f), guide.originalScale), guide.transform.localScale);
+	}
+
+	[Fact]
 	public void VisibilityImageAndFaceStepToEachKeyAndHoldUntilTheNext() {
 		EnterPartOne();
 		LbAnimObject guide = Obj("anim_guide");

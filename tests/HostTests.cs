@@ -38,6 +38,33 @@ public class HostTests : AppTest {
 	}
 
 	[Fact]
+	public void SeekingWhilePausedPlaysTheVoiceFromThere() {
+		Start();
+		EnterPartOne();
+		MeditationBase part1 = scene.manager.chapterPart1;
+		// Past the end: the last segment plays once, from its start.
+		AppScene.Click("Play");
+		AppScene.Run(1f);
+		AppScene.Click("Pause");
+		part1.DoJumpToTime(part1.maxComputedLength);
+		string played = Printed(() => { AppScene.Click("Play"); AppScene.Run(7f); });
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(played, "Voice Source plays Part1_Voice_B"));
+		Assert.DoesNotContain("Part1_Voice_A", played);
+
+		// Back from after the voice's end while the music goes on: the voice plays on from there.
+		Engine.Reset();
+		Start();
+		EnterPartOne();
+		part1 = scene.manager.chapterPart1;
+		AppScene.Click("Play");
+		AppScene.Run(11.5f);
+		AppScene.Click("Pause");
+		Assert.True(part1.voiceTrackCurrent.isCompletelyFinished);
+		part1.DoJumpToTime(1f);
+		Assert.Contains("Voice Source plays Part1_Voice_B", Printed(() => { AppScene.Click("Play"); AppScene.Run(5f); }));
+	}
+
+	[Fact]
 	public void PartTwoStaysUnlockedOnTheNextStart() {
 		Start();
 		EnterPartOne();

@@ -207,6 +207,22 @@ public class MenuJobTests : AppTest {
 	}
 
 	[Fact]
+	public void AMeditationWithoutAChapterEntryFillsTheScreenInBlackThenShowsPlay() {
+		Start();
+		AppScene.Click("Part1");
+		AppScene.Run(4f);
+		AppScene.Click("Back");
+		AppScene.Run(4f);
+		mm.menuReadyMeditation = mm.chapterPart2;
+		scene.gui.DoMedReadyPressed();
+		AppScene.Run(0.5f);
+		Assert.Equal(Color.black, mm.fillScreenFromMainMenuControl.drawColor);
+		AppScene.Run(3.5f);
+		Assert.Same(mm.chapterPart2, mm.GetCurrentChapter());
+		Assert.True(AppScene.IsShowing(scene.gui.playButton));
+	}
+
+	[Fact]
 	public void FourQuickTitleTapsStepTheSecretResetAndSlowTapsDoNothing() {
 		Start();
 		for (int i = 0; i < 4; i++) { AppScene.Click("Title"); AppScene.Run(1f); }

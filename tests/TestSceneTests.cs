@@ -20,6 +20,13 @@ public class TestSceneTests : Fresh {
 		Assert.False(objects[0].gameObject.activeSelf);
 		Assert.True(objects[1].gameObject.activeSelf);
 		Assert.InRange(objects[1].localScale.x, 0.4f, 0.6f);
+
+		// The left arrow swaps back to the previous object.
+		Engine.Key(KeyCode.LeftArrow, false, false);
+		AppScene.Run(0.5f);
+		Assert.True(objects[0].gameObject.activeSelf);
+		Assert.False(objects[1].gameObject.activeSelf);
+		Assert.InRange(objects[0].localScale.x, 0.4f, 0.6f);
 	}
 
 	[Fact]

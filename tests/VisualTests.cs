@@ -84,6 +84,20 @@ public class VisualTests : AppTest {
 		Assert.Null(menu.textureFadePoints);
 	}
 
+	[Fact]
+	public void MenuBackgroundShapeWithoutColoursDrawsInTheDefaultsWhenTheMenuComesBack() {
+		Start();
+		MeMenuBackgroundAnimShape shape = ((MeMenuBackgroundAnim1)mm.menuReadyFastChapter.visualDefault).animShapes.First(s => s.whichChapterItAppliesTo == MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE);
+		shape.colors = new Color[0];
+		shape.alternateColors = new Color[0];
+		Enter("Part1", 0);
+		AppScene.Click("Back");
+		AppScene.Run(4f);
+		Assert.True(mm.IsCurrentlyMainMenu());
+		AssertColor(Color.white, shape.colorCurrent);
+		Assert.True(shape.theInsidePoints.drawCount > 0);
+	}
+
 	// ---- MeCircles1 (Part 1) ----
 
 	[Fact]
@@ -134,6 +148,24 @@ public class VisualTests : AppTest {
 		Assert.Null(circle.theInsidePoints);
 	}
 
+	[Fact]
+	public void CirclesDrawnAsLinesKeepTheCameraOnTheScreenThroughPausesAndResolutionChanges() {
+		Start();
+		Enter("Part1", 0);
+		// The chapter switches to a circles visual turned down to line drawing.
+		MeCircles1 visual = (MeCircles1)mm.chapterCredits.visualDefault;
+		visual.visualIntensity = MeVisualBase.meIntensity.LOW;
+		mm.chapterPart1.ChangeCurVisual(visual);
+		AppScene.Click("Play");
+		AppScene.Run(1f);
+		Assert.Null(Vector.GetCamera().targetTexture);
+		Screen.width = 800;
+		Screen.height = 600;
+		AppScene.Run(1f);
+		Assert.Null(Vector.GetCamera().targetTexture);
+		Assert.True(visual.circles[0].theInsidePoints.drawCount > 0);
+	}
+
 	// ---- MeVectors1 (Part 2) ----
 
 	[Fact]
@@ -156,6 +188,17 @@ public class VisualTests : AppTest {
 		AppScene.Run(0.7f);
 		Assert.InRange(line.thePoints.color.a, 0.95f, 1f);
 		Assert.InRange(Spread(line.thePoints.drawnPoints), 20f, 2000f);
+	}
+
+	[Fact]
+	public void VectorsWithOneColourDrawInIt() {
+		Start(MeUtils.PLAYER_PREF_PART1_DONE);
+		MeLineBlendShape line = ((MeVectors1)mm.chapterPart2.visualDefault).lines[0];
+		line.colors = new Color[] { Color.red };
+		Enter("Part2", 1);
+		AppScene.Click("Play");
+		AppScene.Run(2f);
+		AssertColor(Color.red, line.thePoints.color);
 	}
 
 	[Fact]
