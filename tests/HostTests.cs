@@ -65,6 +65,18 @@ public class HostTests : AppTest {
 	}
 
 	[Fact]
+	public void SwitchingTheMusicKeepsTheVoicePlaying() {
+		Start();
+		EnterPartOne();
+		AppScene.Click("Play");
+		AppScene.Run(1f);
+		scene.manager.chapterPart1.ChangeCurMusic(scene.manager.chapterPart2.musicDefault);
+		Assert.Equal("Part2_Music", scene.manager.musicAudioSource.clip.name);
+		Assert.True(scene.manager.voiceAudioSource.isPlaying);
+		Assert.Equal("Part1_Voice_A", scene.manager.voiceAudioSource.clip.name);
+	}
+
+	[Fact]
 	public void PartTwoStaysUnlockedOnTheNextStart() {
 		Start();
 		EnterPartOne();
