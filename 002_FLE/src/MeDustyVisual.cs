@@ -192,7 +192,6 @@ public class MePointInsideCircle {
 			currentPos += currentOutVel*deltaTime;
 		}
 
-		// The return value is discarded, so activityTime is not clamped here.
 		activityTime = Mathf.Clamp( activityTime, -mySleepTime, myMaxLife);
 
 
