@@ -204,7 +204,8 @@ public class MeMenuBackgroundAnim1 : MeVisualBase {
                 animShapes[i].CleanUpAndDelete();
             }
 
-            if (flatPlane != null)
+            // The shared plane is left alone once another visual has put its own material on it.
+            if (flatPlane != null && flatPlane.renderer.material == planeMaterial)
             {
                 flatPlane.renderer.enabled = false;
                 flatPlane.renderer.material = null;
@@ -263,6 +264,8 @@ public class MeMenuBackgroundAnim1 : MeVisualBase {
         if (flatPlane == null)
         {
             Debug.Log("ERROR - No flat plane was found for rendering in visual: " + nameDisplay);
+            // Nothing would show the texture, so the particles are drawn as lines.
+            accumulateInTexture = false;
         }
         else
         {
