@@ -185,8 +185,8 @@ public void SetupBothShapes() {
 	MakeRandomShape(ref pointsEnd,  ref centerEnd,  ref screenSizeEnd,  ref widthsEnd,  false);
 
 	colorStart = colors[0];
-	colorEnd   = colors[1 % colors.Length];
 	colorEndIndex = 1 % colors.Length;
+	colorEnd   = colors[colorEndIndex];
 	
 	shapeCycle = 0;
 }
