@@ -1,5 +1,5 @@
 // Stand-in for the MiniJSON plug-in class (static jsonEncode / jsonDecode), as called by
-// 001_part/src/MiniJsonExtensions.cs. Parsing and writing are done by System.Text.Json.
+// src/MiniJsonExtensions.cs. Parsing and writing are done by System.Text.Json.
 using System;
 using System.Collections;
 using System.Globalization;
