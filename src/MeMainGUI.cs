@@ -760,20 +760,20 @@ public class MeMainGUI : MonoBehaviour {
 		MeditationManager mm = MeditationManager.GetInstance();
 
 		// Rows in the fill grid per resolution: 10 for LOWRES, 20 for HD, 30 for TWO_X.
-		int highRes = 10;
+		int unitsHigh = 10;
 		if(actualGuiRes == GUI_RES.LOWRES) {
-			highRes = 10;		// 640x480, what was it before?? 
+			unitsHigh = 10;		// 640x480, what was it before?? 
 		} else if(actualGuiRes == GUI_RES.HD) {
-			highRes = 20;
+			unitsHigh = 20;
 		} else {
-			highRes = 30;
+			unitsHigh = 30;
 		}
 		// Columns follow the aspect ratio, plus 1 so truncation still covers the right edge.
 		// Example: 1280x720 in HD gives (1.777 * 20 + 1), which truncates to 36 columns.
-		int wide = (int)(((float)Screen.width / Screen.height) * highRes + 1);
+		int unitsWide = (int)(((float)Screen.width / Screen.height) * unitsHigh + 1);
 
-		mm.fillScreenFromMainMenuControl.numUnitsWide = wide;
-		mm.fillScreenFromMainMenuControl.numUnitsHigh = highRes;
+		mm.fillScreenFromMainMenuControl.numUnitsWide = unitsWide;
+		mm.fillScreenFromMainMenuControl.numUnitsHigh = unitsHigh;
 		mm.fillScreenFromMainMenuControl.timeToFinish = mm.explodeToFullMaxTime;
 		// Fills in the chosen chapter's initial color, or black for a meditation with no chapter entry.
 		mm.fillScreenFromMainMenuControl.drawColor = explosionUIControl.selectedChapterData != null ? explosionUIControl.selectedChapterData.initialChapterColor : Color.black;		// mm.backgroundColorInitial
@@ -1043,13 +1043,13 @@ public class MeMainGUI : MonoBehaviour {
 
 		// remove drag control delegate
 		if(mainMenuDragControl != null) {
-			IUIObject iUIObject = mainMenuDragControl.GetComponent(typeof(IUIObject)) as IUIObject;
-			iUIObject.RemoveInputDelegate(DragControlDelegate);
+			IUIObject dragControl = mainMenuDragControl.GetComponent(typeof(IUIObject)) as IUIObject;
+			dragControl.RemoveInputDelegate(DragControlDelegate);
 		}
 		// remove chapter select list delegate
 		if(menuChapterSelectList != null) {
-			IUIObject iUIObject = menuChapterSelectList.GetComponent(typeof(IUIObject)) as IUIObject;
-			iUIObject.RemoveInputDelegate(DragControlDelegateForMenuChapterSelect);
+			IUIObject chapterListControl = menuChapterSelectList.GetComponent(typeof(IUIObject)) as IUIObject;
+			chapterListControl.RemoveInputDelegate(DragControlDelegateForMenuChapterSelect);
 		}
 		CleanUpMenuChapterList();
 
@@ -1115,14 +1115,14 @@ public class MeMainGUI : MonoBehaviour {
 
 		// add drag control delegate
 		if(mainMenuDragControl != null) {
-			IUIObject iUIObject = mainMenuDragControl.GetComponent(typeof(IUIObject)) as IUIObject;
-			iUIObject.AddInputDelegate(DragControlDelegate);
+			IUIObject dragControl = mainMenuDragControl.GetComponent(typeof(IUIObject)) as IUIObject;
+			dragControl.AddInputDelegate(DragControlDelegate);
 		}
 
 		// add chapter select list delegate
 		if(menuChapterSelectList != null) {
-			IUIObject iUIObject = menuChapterSelectList.GetComponent(typeof(IUIObject)) as IUIObject;
-			iUIObject.AddInputDelegate(DragControlDelegateForMenuChapterSelect);
+			IUIObject chapterListControl = menuChapterSelectList.GetComponent(typeof(IUIObject)) as IUIObject;
+			chapterListControl.AddInputDelegate(DragControlDelegateForMenuChapterSelect);
 		}
 		CleanUpMenuChapterList();
 		// The chapter list is not built immediately. It is rebuilt when this timer runs out in
@@ -1442,9 +1442,9 @@ public class MeMainGUI : MonoBehaviour {
 		
 		bool hasPrev = false;
 		bool hasNext = false;
-		// Despite its name, this flag is true when the menu extras must be hidden: when forced,
+		// True when the menu extras must be hidden: when forced,
 		// during a chapter explosion, or when not on the main menu.
-		bool isMenuScreenShouldBeVisible = forceHidden || explosionCountDownToSwitchChapter > 0 
+		bool hideMenuExtras = forceHidden || explosionCountDownToSwitchChapter > 0 
 			|| !MeditationManager.GetInstance().IsCurrentlyMainMenu();
 		// The arrows only show when an unlocked chapter in the same menu state has a lower or
 		// higher orderPreference than the current one.
@@ -1477,7 +1477,7 @@ public class MeMainGUI : MonoBehaviour {
 		}
 
 		if(gigisLevelDots != null) {
-			if(isMenuScreenShouldBeVisible || isMainMenuInSecretPlayfulMode) {
+			if(hideMenuExtras || isMainMenuInSecretPlayfulMode) {
 				gigisLevelDots.SetVisible(false);
 			} else {
 				// Dots are zero-based while orderPreference starts at 1. Example: orderPreference
@@ -1493,13 +1493,13 @@ public class MeMainGUI : MonoBehaviour {
 			
 		
 		// handle MORE button
-		bool hideMore = isMenuScreenShouldBeVisible || !mm.isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.MOREAPPS] || isMainMenuInSecretPlayfulMode;
+		bool hideMore = hideMenuExtras || !mm.isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.MOREAPPS] || isMainMenuInSecretPlayfulMode;
 		if(menuMoreButton != null) {
 			menuMoreButton.Hide(hideMore);
 		}
 		
 		// handle CREDITS button
-		bool hideCredits = isMenuScreenShouldBeVisible || !mm.isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CREDITS] || isMainMenuInSecretPlayfulMode;
+		bool hideCredits = hideMenuExtras || !mm.isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CREDITS] || isMainMenuInSecretPlayfulMode;
 		if(menuCreditsButton != null) {
 			menuCreditsButton.Hide(hideCredits);
 		}
@@ -1512,7 +1512,7 @@ public class MeMainGUI : MonoBehaviour {
 		
 		// show the header if a main menu if on, otherwise fade it!
 		// show or hide the title graphics for chapter select
-		bool hideTitleControl = isMenuScreenShouldBeVisible || isMainMenuInSecretPlayfulMode; // left remains greyed until playfulCounter reset or chapter begin!
+		bool hideTitleControl = hideMenuExtras || isMainMenuInSecretPlayfulMode; // left remains greyed until playfulCounter reset or chapter begin!
 		if(menuPanelBannerTitle != null) {
 			menuPanelBannerTitle.Hide(hideTitleControl);
 		}
@@ -1521,7 +1521,7 @@ public class MeMainGUI : MonoBehaviour {
 		}
 
 		// update toggle restore button
-		bool hideRestoreButton = isMenuScreenShouldBeVisible || !mm.isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_BTN] || isMainMenuInSecretPlayfulMode
+		bool hideRestoreButton = hideMenuExtras || !mm.isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.BONUS_BTN] || isMainMenuInSecretPlayfulMode
 			|| mm.yayPurchasedBonus || mm.curUIChapterSelection == null || mm.curUIChapterSelection.chapterType != MeMainGUI.UI_BTN_TYPE.BONUS_BTN;
 
 		// Outside the editor the restore button is always hidden, whatever the checks above
@@ -1535,7 +1535,7 @@ public class MeMainGUI : MonoBehaviour {
 
 
 		// update toggle end playful button
-		bool hideEndPlayButton = isMenuScreenShouldBeVisible || !isMainMenuInSecretPlayfulMode || playful1stExplosionInProgressCountdown > 0;
+		bool hideEndPlayButton = hideMenuExtras || !isMainMenuInSecretPlayfulMode || playful1stExplosionInProgressCountdown > 0;
 		if(menuEndPlayfulModeButton != null) {
 			menuEndPlayfulModeButton.Hide(hideEndPlayButton);
 		}
@@ -1550,9 +1550,9 @@ public class MeMainGUI : MonoBehaviour {
 		}
 
 		// update particle shower
-		bool isParticleShowerVisible = isMenuScreenShouldBeVisible || isMainMenuInSecretPlayfulMode || playful1stExplosionInProgressCountdown > 0;
+		bool hideParticleShower = hideMenuExtras || isMainMenuInSecretPlayfulMode || playful1stExplosionInProgressCountdown > 0;
 		if(selectionParticleSystem != null) {
-			if(isParticleShowerVisible) {
+			if(hideParticleShower) {
 				selectionParticleSystem.Stop();
 				selectionParticleSystem.Clear();
 			} else if(!selectionParticleSystem.isPlaying) {	// isPlaying is "alive" not dead. It doesn't give emit status
@@ -1627,11 +1627,10 @@ public class MeMainGUI : MonoBehaviour {
 		playfulExplodeControl.targetWidth = menuEndPlayfulModeButton.width * menuEndPlayfulModeButton.transform.localScale.x;
 		playfulExplodeControl.targetHeight = menuEndPlayfulModeButton.height * menuEndPlayfulModeButton.transform.localScale.y;
 		
-		UIButton button2 = menuEndPlayfulModeButton;
-		Vector3 tgtPosition = button2.transform.position;
+		Vector3 tgtPosition = menuEndPlayfulModeButton.transform.position;
 		playfulExplodeControl.targetCenter = new Vector3(tgtPosition.x, tgtPosition.y, 0);
-		playfulExplodeControl.targetBtnUV = button2.GetUVs();
-		MeshRenderer meshRenderer = button2.GetComponent(typeof(MeshRenderer)) as MeshRenderer;
+		playfulExplodeControl.targetBtnUV = menuEndPlayfulModeButton.GetUVs();
+		MeshRenderer meshRenderer = menuEndPlayfulModeButton.GetComponent(typeof(MeshRenderer)) as MeshRenderer;
 		playfulExplodeControl.targetMaterial = meshRenderer.material;
 		// Full shine on the target, unlike the play button fly-in, which uses none.
 		playfulExplodeControl.shineContribution = 1f; 
@@ -2444,9 +2443,7 @@ public class MeMainGUI : MonoBehaviour {
 			return;
 		}
 
-		string os = SystemInfo.operatingSystem;
 		if(SystemInfo.deviceModel.Contains("Kindle") || SystemInfo.deviceModel.Contains("Amazon")) {	// Android amazon
-			string applicationURL = "amzn://apps/android?asin=YOUR_AMAZON_ASIN";
 			string applicationAmazonURL = "amzn://apps/android?asin=YOUR_AMAZON_ASIN&showAll=1";
 
 			Application.OpenURL(applicationAmazonURL);
@@ -2611,20 +2608,20 @@ public class MeMainGUI : MonoBehaviour {
 		// fill screen from main menu and start the count down
 		fillScreenFromBackBtnCountDown = mm.fillScreenFromBackBtnMaxTime;
 		
-		int highRes = 10;
+		int unitsHigh = 10;
 		if(actualGuiRes == GUI_RES.LOWRES) {
-			highRes = 10;		// 640x480, what was it before?? 
+			unitsHigh = 10;		// 640x480, what was it before?? 
 		} else if(actualGuiRes == GUI_RES.HD) {
-			highRes = 20;
+			unitsHigh = 20;
 		} else {
-			highRes = 30;
+			unitsHigh = 30;
 		}
 		// Same grid sizing as SetupExplodeToFillScreenControl. Example: 1280x720 in HD gives 36
 		// columns by 20 rows.
-		int wide = (int)(((float)Screen.width / Screen.height) * highRes + 1);
+		int unitsWide = (int)(((float)Screen.width / Screen.height) * unitsHigh + 1);
 		
-		mm.fillScreenFromBackBtnControl.numUnitsWide = wide;
-		mm.fillScreenFromBackBtnControl.numUnitsHigh = highRes;
+		mm.fillScreenFromBackBtnControl.numUnitsWide = unitsWide;
+		mm.fillScreenFromBackBtnControl.numUnitsHigh = unitsHigh;
 		mm.fillScreenFromBackBtnControl.timeToFinish = mm.fillScreenFromBackBtnMaxTime;
 		mm.fillScreenFromBackBtnControl.drawColor = Color.black;
 		mm.fillScreenFromBackBtnControl.fillBackground = false;
@@ -2706,7 +2703,7 @@ public class MeMainGUI : MonoBehaviour {
 				ratio = (float)Screen.width / Screen.height;
 				
 				// This works for just about ALL device sizes.
-				heightScale = (768f / Screen.height) * 1f;
+				heightScale = MeUtils.BASE_SCREEN_HEIGHT / Screen.height;
 				widthScale = heightScale * ratio;
 				
 				print = "HandleResolutionChange -- Orientation is " + Input.deviceOrientation + ", ratio is " + ratio + ", width " + Screen.width 
@@ -2721,7 +2718,7 @@ public class MeMainGUI : MonoBehaviour {
 				ratio = (float)Screen.height / Screen.width;
 				
 				// This works for just about ALL device sizes.
-				widthScale = (768f / Screen.width) * 1f;
+				widthScale = MeUtils.BASE_SCREEN_HEIGHT / Screen.width;
 				heightScale = widthScale * ratio;
 				
 				print = "HandleResolutionChange -- Orientation is " + Input.deviceOrientation + ", ratio is " + ratio + ", width " + Screen.width 
@@ -2815,8 +2812,8 @@ public class MeMainGUI : MonoBehaviour {
 			if(devDragMainControl != null) {
 				// The dev drag delegate is added only while the popup is open and removed on
 				// close, so it is never registered twice.
-				IUIObject iUIObject = devDragMainControl.GetComponent(typeof(IUIObject)) as IUIObject;
-				iUIObject.AddInputDelegate(DevDragControlDelegate);
+				IUIObject devDragControl = devDragMainControl.GetComponent(typeof(IUIObject)) as IUIObject;
+				devDragControl.AddInputDelegate(DevDragControlDelegate);
 			}
 			
 			MeditationManager.GetInstance().isDevModeOn = true;
@@ -2859,8 +2856,8 @@ public class MeMainGUI : MonoBehaviour {
 			// remove drag delegate for toggle of individual element AnyDrag
 			// this relies on selected toggles
 			if(devDragMainControl != null) {
-				IUIObject iUIObject = devDragMainControl.GetComponent(typeof(IUIObject)) as IUIObject;
-				iUIObject.RemoveInputDelegate(DevDragControlDelegate);
+				IUIObject devDragControl = devDragMainControl.GetComponent(typeof(IUIObject)) as IUIObject;
+				devDragControl.RemoveInputDelegate(DevDragControlDelegate);
 			}
 			
 			MeditationManager.GetInstance().isDevModeOn = false;
@@ -3512,8 +3509,8 @@ public class MeMainGUI : MonoBehaviour {
 				
 				if(nextChildAnimatable.IsSupportsImageState()) {
 					
-					foreach(LbAnimStateImage nextStateList in listRef.reference.stateImages) {
-						UIListItemContainer uiDrawer = DevCreateAndAddImageStateListItem(listRef.reference, nextStateList);
+					foreach(LbAnimStateImage nextImageState in listRef.reference.stateImages) {
+						DevCreateAndAddImageStateListItem(listRef.reference, nextImageState);
 					}
 				}
 			}
@@ -3569,8 +3566,8 @@ public class MeMainGUI : MonoBehaviour {
 				
 				if(nextChildAnimatable.IsSupportsImageState()) {
 					
-					foreach(LbAnimStateFace nextStateList in listRef.reference.stateFaces) {
-						UIListItemContainer uiDrawer = DevCreateAndAddFaceStateListItem(listRef.reference, nextStateList);
+					foreach(LbAnimStateFace nextFaceState in listRef.reference.stateFaces) {
+						DevCreateAndAddFaceStateListItem(listRef.reference, nextFaceState);
 					}
 				}
 			}
@@ -3708,10 +3705,10 @@ public class MeMainGUI : MonoBehaviour {
 				UIListItemContainer nextListObj = (UIListItemContainer)devAnimObjectList.GetItem(i);
 				LbAnimListReference nextListRef = nextListObj.GetComponent<LbAnimListReference>();
 				
-				bool condition1 = (nextListRef != null && nextListRef.reference != null && listRef != null
+				bool isCurrentSelection = (nextListRef != null && nextListRef.reference != null && listRef != null
 				&& listRef.reference != null && nextListRef.reference.uniqueName == listRef.reference.uniqueName);
 				
-				if(condition1) {
+				if(isCurrentSelection) {
 					indexToSelect = i + numToOffset;
 					break;
 				}
@@ -3758,10 +3755,10 @@ public class MeMainGUI : MonoBehaviour {
 				UIListItemContainer nextListObj = (UIListItemContainer)devImageListObjectList.GetItem(i);
 				LbImageStateListReference nextListRef = nextListObj.GetComponent<LbImageStateListReference>();
 				
-				bool condition1 = (nextListRef != null && nextListRef.reference != null && listRef.reference.imageStateCurrent != null
+				bool isCurrentSelection = (nextListRef != null && nextListRef.reference != null && listRef.reference.imageStateCurrent != null
 				&& nextListRef.reference.uniqueName == listRef.reference.imageStateCurrent.uniqueName);
 				
-				if(condition1) {
+				if(isCurrentSelection) {
 					indexToSelect = i + numToOffset;
 					break;
 				}
@@ -3807,10 +3804,10 @@ public class MeMainGUI : MonoBehaviour {
 				UIListItemContainer nextListObj = (UIListItemContainer)devFaceListObjectList.GetItem(i);
 				LbFaceStateListReference nextListRef = nextListObj.GetComponent<LbFaceStateListReference>();
 				
-				bool condition1 = (nextListRef != null && nextListRef.reference != null && listRef.reference.faceStateCurrent != null
+				bool isCurrentSelection = (nextListRef != null && nextListRef.reference != null && listRef.reference.faceStateCurrent != null
 				&& nextListRef.reference.uniqueName == listRef.reference.faceStateCurrent.uniqueName);
 				
-				if(condition1) {
+				if(isCurrentSelection) {
 					indexToSelect = i + numToOffset;
 					break;
 				}
@@ -4104,13 +4101,13 @@ public class MeMainGUI : MonoBehaviour {
 			int seconds = (int)(curChapter.timeCurrent % 60f);
 			// The fractional second is shown in animation states, not hundredths. The +0.001 keeps
 			// float error from truncating an exact state down by one.
-			int centiSeconds = (int)(((curChapter.timeCurrent % 60f) - seconds) * LbChapterAnim.ANIM_STATES_PER_SECOND + 0.001f);
+			int animStateInSecond = (int)(((curChapter.timeCurrent % 60f) - seconds) * LbChapterAnim.ANIM_STATES_PER_SECOND + 0.001f);
 			string timeDisplay = minutes + ":";
 			if(seconds < 10) {
 				timeDisplay += "0";
 			}
 			timeDisplay += seconds + ":";
-			timeDisplay += centiSeconds;
+			timeDisplay += animStateInSecond;
 			devTimeCurrent.Text = timeDisplay;
 			
 			// dev mode only
