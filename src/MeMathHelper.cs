@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public static class MeMathHelper
 {
-  public const float Pi = ( float )Mathf.PI;
-  public const float HalfPi = ( float )Mathf.PI / 2;
+  public const float Pi = Mathf.PI;
+  public const float HalfPi = Mathf.PI / 2;
 
   /// <summary>
   /// Not clamped: a step outside 0..1 extrapolates, e.g. Lerp(2, 4, 1.5) = 5. Work is done in

@@ -108,8 +108,7 @@ public class MeUtils : MonoBehaviour
 
     public static float DotProduct( Vector3 vector1, Vector3 vector2 )
     {
-        float iDotProd = (vector1.x * vector2.x) + (vector1.y * vector2.y) + (vector1.z * vector2.z);
-        return iDotProd;
+        return (vector1.x * vector2.x) + (vector1.y * vector2.y) + (vector1.z * vector2.z);
     }
 
     /// <summary>

@@ -88,13 +88,13 @@ public class MeVisualBase : MeScriptBase {
 		// is always allowed.
 		if(!isActive && newValue == false)
 		{
-			Debug.Log("Visual["+ base.name +"] tried to SetPaused(false) when not active.");
+			Debug.Log("Visual["+ name +"] tried to SetPaused(false) when not active.");
 			return;
 		}
 		m_isPaused = newValue;
 	}
 
-	protected virtual void SetVisualIntensity(meIntensity m_visualIntensity) {
+	protected virtual void SetVisualIntensity(meIntensity newIntensity) {
 		
 	}
 	

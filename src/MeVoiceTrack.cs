@@ -437,27 +437,27 @@ public class MeVoiceTrack : MeScriptBase
 
 		// Clips are loaded on activation before durations are recomputed below, since durations
 		// need clip lengths.
-		foreach (MeVoiceSegment curSegment in segments)
+		foreach (MeVoiceSegment segment in segments)
 		{
 		if (newValue)
         {
-			if (curSegment.audioFileName != string.Empty && curSegment.audioFile == null)
+			if (segment.audioFileName != string.Empty && segment.audioFile == null)
 			{
-				curSegment.audioFile = Resources.Load(curSegment.audioFileName) as AudioClip;
+				segment.audioFile = Resources.Load(segment.audioFileName) as AudioClip;
 			}
         }
  		else
 		{
 			MeditationManager meditationManager = MeditationManager.GetInstance();
-			if (curSegment.audioFile == meditationManager.voiceAudioSource.clip)
+			if (segment.audioFile == meditationManager.voiceAudioSource.clip)
 			{
 				meditationManager.voiceAudioSource.Stop();
 				meditationManager.SetAudioClip(null);
 			}
 
-			if (curSegment.audioFileName != string.Empty && curSegment.audioFile != null)
+			if (segment.audioFileName != string.Empty && segment.audioFile != null)
 			{
-				curSegment.audioFile = null;
+				segment.audioFile = null;
 				Resources.UnloadUnusedAssets();
 			}
 		}
@@ -521,11 +521,11 @@ public class MeVoiceTrack : MeScriptBase
 		totalDuration = 0.0f;
 		for (int i = 0; i < segments.Length; i++)
 		{
-			MeVoiceSegment curSegment = segments[i];
-			curSegment.officialStartTime = endOfPrev;				
-			curSegment.Reset();
-			totalDuration += curSegment.segmentDuration;	
-			endOfPrev += curSegment.segmentDuration;
+			MeVoiceSegment segment = segments[i];
+			segment.officialStartTime = endOfPrev;				
+			segment.Reset();
+			totalDuration += segment.segmentDuration;	
+			endOfPrev += segment.segmentDuration;
 		}
 	}
 

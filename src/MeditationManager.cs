@@ -34,7 +34,7 @@ public class MeditationManager : MonoBehaviour {
 	private Vector2[] _audioViewTimeIndicatorLinePoints = null;
 	private VectorLine _audioViewTheLine;
 	private VectorLine _audioViewTimeIndicatorLine;
-	private GameObject _audioViewTransform = null;
+	private GameObject _audioViewObject = null;
 
 	//
 	//
@@ -334,9 +334,9 @@ public class MeditationManager : MonoBehaviour {
 		_audioViewPointsCurrent[_audioViewNumPixelsVisible] = new Vector2((float)_audioViewNumPixelsVisible, 0.0f);
 		
 		Vector3 center = new Vector3(Screen.width / 2f - 40f, Screen.height - 50f, 0.0f);
-		_audioViewTransform.transform.position = center;
+		_audioViewObject.transform.position = center;
 		Vector.SetColor(_audioViewTheLine, _audioViewLineColor);
-		Vector.DrawLine(_audioViewTheLine, _audioViewTransform.transform);
+		Vector.DrawLine(_audioViewTheLine, _audioViewObject.transform);
 		
 		
 		float y = yScale/2;
@@ -346,7 +346,7 @@ public class MeditationManager : MonoBehaviour {
 		_audioViewTimeIndicatorLinePoints[0] = new Vector2(numSecondsShowBefore * _audioViewPixelsPerSecond, y);
 		_audioViewTimeIndicatorLinePoints[1] = new Vector2(numSecondsShowBefore * _audioViewPixelsPerSecond, -y);
 		Vector.SetColor(_audioViewTimeIndicatorLine, _audioViewTimeIndicatorLineColor);
-		Vector.DrawLine(_audioViewTimeIndicatorLine, _audioViewTransform.transform);
+		Vector.DrawLine(_audioViewTimeIndicatorLine, _audioViewObject.transform);
 	}
 	public void ResetAudioVisualization()
 	{
@@ -360,10 +360,10 @@ public class MeditationManager : MonoBehaviour {
 		if ( _audioViewTimeIndicatorLine != null ) {
 			Vector.DestroyLine(ref _audioViewTimeIndicatorLine);
 		}
-		if ( _audioViewTransform != null) {
-			GameObject.Destroy(this._audioViewTransform);
+		if ( _audioViewObject != null) {
+			GameObject.Destroy(this._audioViewObject);
 		}
-		_audioViewTransform = null;
+		_audioViewObject = null;
 		_audioViewTimeIndicatorLinePoints = null;
 		_audioViewPointsCurrent = null;
 		
@@ -374,21 +374,20 @@ public class MeditationManager : MonoBehaviour {
 			// Both the loader and the generator derive pixels per second and the compressed size
 			// with the same formula. A saved file only lines up with playback if the visible
 			// pixels and seconds are the same when it is made and when it is viewed.
-			_audioViewPixelsPerSecond = _audioViewNumPixelsVisible/ (float)_audioViewNumSecondsVisible;
+			_audioViewPixelsPerSecond = _audioViewNumPixelsVisible/ _audioViewNumSecondsVisible;
 			// This is the number of raw interleaved samples that fold into one pixel. For example,
 			// 44100 Hz stereo at 102.4 px/s gives 44100 * 2 / 102.4 ≈ 861.3.
 			float numPointsPerPixel = (float)voiceAudioSource.clip.frequency * (float)voiceAudioSource.clip.channels / _audioViewPixelsPerSecond;
 			// The size is computed here only for the log and the range check in RenderAudioView.
 			// The loaded file's real length is not compared against it.
-			_audioViewCompressedSize = (int)((int)numDataPoints / numPointsPerPixel);
+			_audioViewCompressedSize = (int)(numDataPoints / numPointsPerPixel);
 			bool foundValidData = false;
 			
 			// Do we want to save a graph for each channel separately, or combined? For now combined.
 			string folderName = Application.dataPath + "/Resources/";
-			string anotherString = folderName; 
 			// The path is built from the clip name plus MeUtils.AUDIO_VIEW_FILE_PREFIX, so clips
 			// that share a name share one waveform file.
-			folderName = anotherString  + Path.DirectorySeparatorChar + MeUtils.AUDIO_VIEW_FILE_PREFIX + voiceAudioSource.clip.name + ".bytes";
+			folderName = folderName + Path.DirectorySeparatorChar + MeUtils.AUDIO_VIEW_FILE_PREFIX + voiceAudioSource.clip.name + ".bytes";
 			
 			Debug.Log ("LOADING AUDIO_VIEW data, [" + _audioViewCompressedSize + "] bytes, to file :" + folderName) ;
 			// A missing or unreadable file is logged and skipped. The view objects are then left
@@ -403,7 +402,7 @@ public class MeditationManager : MonoBehaviour {
 			}
 
 			if ( foundValidData ) {
-				_audioViewTransform = new GameObject();
+				_audioViewObject = new GameObject();
 				// This array and the time indicator points are passed to VectorLine, and
 				// RenderAudioView writes into them in place before each draw. They are reallocated
 				// only here, when the lines are recreated.
@@ -442,9 +441,9 @@ public class MeditationManager : MonoBehaviour {
 			voiceAudioSource.clip.GetData(output, 0);
 			Debug.Log ("Found Data. To get here, ensure the Load Type is Decompress on Load!");
 			
-			_audioViewPixelsPerSecond = _audioViewNumPixelsVisible/ (float)_audioViewNumSecondsVisible;
+			_audioViewPixelsPerSecond = _audioViewNumPixelsVisible/ _audioViewNumSecondsVisible;
 			float numPointsPerPixel = (float)voiceAudioSource.clip.frequency * (float)voiceAudioSource.clip.channels / _audioViewPixelsPerSecond;
-			_audioViewCompressedSize = (int)((int)numDataPoints / numPointsPerPixel);
+			_audioViewCompressedSize = (int)(numDataPoints / numPointsPerPixel);
 			Debug.Log ("CREATING COMPRESSED Clip [" 
 			           + _audioViewPixelsPerSecond + "] pixels per sec, ["
 			           + _audioViewCompressedSize + "] _audioViewCompressedSize, [" 
@@ -508,8 +507,7 @@ public class MeditationManager : MonoBehaviour {
 			} else {
 				// Do we want to save a graph for each channel separately, or combined? For now combined.
 				string folderName = Application.dataPath + "/Resources/";
-				string anotherString = folderName; 
-				folderName = anotherString  + Path.DirectorySeparatorChar + MeUtils.AUDIO_VIEW_FILE_PREFIX + voiceAudioSource.clip.name + ".bytes";
+				folderName = folderName + Path.DirectorySeparatorChar + MeUtils.AUDIO_VIEW_FILE_PREFIX + voiceAudioSource.clip.name + ".bytes";
 				
 				Debug.Log ("SAVING AUDIO_VIEW data, [" + _audioViewCompressedSize + "] bytes, to file :" + folderName) ;
 				File.WriteAllBytes(folderName, _audioViewCompressedData);
@@ -678,8 +676,8 @@ public class MeditationManager : MonoBehaviour {
 		bool bonus4Done = (PlayerPrefs.GetInt(MeUtils.PLAYER_PREF_BONUS4_DONE, 0) == 1) ? true : false;
 		bool bonus5Done = (PlayerPrefs.GetInt(MeUtils.PLAYER_PREF_BONUS5_DONE, 0) == 1) ? true : false;
 		bool bonus6Done = (PlayerPrefs.GetInt(MeUtils.PLAYER_PREF_BONUS6_DONE, 0) == 1) ? true : false;
-		// part4Done is just an alias of part3Done. Because of that, BONUS_ALL can only become
-		// ready through dev mode (as BONUS_BTN), while bonuses 1 to 6 open as soon as part 3 is done.
+		// part4Done is just an alias of part3Done. Because of that, BONUS_BTN can only become
+		// ready through dev mode, while bonuses 1 to 6 open as soon as part 3 is done.
 		bool part4Done = part3Done;
 
 		isMenuActionReady[(int)MeMainGUI.UI_BTN_TYPE.CHAPTER_ONE] = true;
@@ -704,7 +702,7 @@ public class MeditationManager : MonoBehaviour {
 		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.CREDITS] = (creditsDone) ? true : false;
 		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.REVIEW] = socialDone;
 		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.MOREAPPS] = (moreDone) ? true : false;
-		// BONUS_ALL shows as finished only with the purchase recorded and bonuses 1 to 4 done.
+		// BONUS_BTN shows as finished only with the purchase recorded and bonuses 1 to 4 done.
 		// Bonuses 5 and 6 are not part of this check.
 		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_BTN] = (freeDone && bonus1Done && bonus2Done && bonus3Done && bonus4Done ) ? true : false;
 		isMenuActionFinished[(int)MeMainGUI.UI_BTN_TYPE.BONUS_ONE] = (bonus1Done) ? true : false;

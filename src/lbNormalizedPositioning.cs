@@ -4,7 +4,7 @@ public class lbNormalizedPositioning : MonoBehaviour
 {
 	public Camera myCamera;
 
-	private Vector3 encodedPos;
+	private Vector3 viewportPos;
 
 	// Use this for initialization
 	void Start () 
@@ -24,15 +24,15 @@ public class lbNormalizedPositioning : MonoBehaviour
 	/// </summary>
 	public void OnResolutionChange()
 	{
-		encodedPos.x = 0.75f;
-		encodedPos.y = 0.75f;
+		viewportPos.x = 0.75f;
+		viewportPos.y = 0.75f;
 		// Viewport z is distance in front of the camera, so the object's depth is kept as its
 		// offset from the camera.
-		encodedPos.z = transform.position.z - myCamera.transform.position.z;
+		viewportPos.z = transform.position.z - myCamera.transform.position.z;
 
-		Debug.Log ("viewport pos = " + encodedPos);
+		Debug.Log ("viewport pos = " + viewportPos);
 
-		Vector3 worldPos = myCamera.ViewportToWorldPoint(encodedPos);
+		Vector3 worldPos = myCamera.ViewportToWorldPoint(viewportPos);
 
 		Debug.Log ("world pos = " + worldPos.ToString());
 
