@@ -575,16 +575,16 @@ public class LbAnimObject : MonoBehaviour
             // The trail is a window of shadowLineNumPoints keys centred on the last known key,
             // clamped to the list. Example: 10 points around index 3 start at -2, so the first
             // entries repeat key 0.
-            int startSearchTime = positionLastKnownArrayIndex - shadowLineNumPoints / 2;
+            int positionIndex = positionLastKnownArrayIndex - shadowLineNumPoints / 2;
             for (int i = 0; i < shadowLineNumPoints; i++)
             {
-                startSearchTime = Mathf.Clamp(startSearchTime, 0, positions.Count - 1);
+                positionIndex = Mathf.Clamp(positionIndex, 0, positions.Count - 1);
 
-                LbAnimStatePosition curPosState = positions[startSearchTime] as LbAnimStatePosition;
+                LbAnimStatePosition curPosState = positions[positionIndex] as LbAnimStatePosition;
 
                 shadowLinePoints[i] = new Vector2(curPosState.startValue.x + centerWidth, curPosState.startValue.y + centerHeight);
 
-                startSearchTime++;
+                positionIndex++;
             }
 
             Vector.DrawLine(shadowLine);
@@ -628,12 +628,12 @@ public class LbAnimObject : MonoBehaviour
             bool searchFromBeginning = (timeIndexCurrent < prevTimeIndex);
 
             // position          
-            bool skipBackgroundXdrag = activeChapter == null || 
+            bool skipPositionDrag = activeChapter == null || 
                                        !activeChapter.isDevAnimDragInProgress ||
                                        activeChapter.devDragMode != LbChapterAnim.LbDevDragMode.DEV_DRAG_POSITION;
             // While a position drag is in progress, the lookup is skipped. Otherwise the state
             // being edited would be replaced by the stored keyframe on the next tick.
-            if (skipBackgroundXdrag) // prevent dragging on a frame from immediately being cleared out
+            if (skipPositionDrag) // prevent dragging on a frame from immediately being cleared out
             {
                 // Clearing positionCurrent forces FindCurrentAnimState to search rather than
                 // early-out on the state from the previous frame.
@@ -800,10 +800,10 @@ public class LbAnimObject : MonoBehaviour
     public virtual void DoJumpInTimeWork()
     {
         // works to be done after timeCurrent has been updated to newTime - like rotation, position... shadow line!
-        bool skipBackgroundXdrag = activeChapter == null || 
+        bool skipPositionDrag = activeChapter == null || 
                                    !activeChapter.isDevAnimDragInProgress ||
                                    activeChapter.devDragMode != LbChapterAnim.LbDevDragMode.DEV_DRAG_POSITION;
-        if (isUsedThisChapter && positionCurrent != null && skipBackgroundXdrag) // prevent dragging on a frame from immediately being cleared out
+        if (isUsedThisChapter && positionCurrent != null && skipPositionDrag) // prevent dragging on a frame from immediately being cleared out
         {
             // States carry the id of the object that created or loaded them. Interpolation is
             // applied only for this object's own states.

@@ -67,8 +67,8 @@ public class LbAnimStateScale : LbAnimStateBase
 		
 		float t = GetNormalizedTimeWithinSlice(time);
 		
-		Vector3 posFinal = Vector3.Lerp(startValue, endValue, t);
+		Vector3 scaleFinal = Vector3.Lerp(startValue, endValue, t);
 		
-		return posFinal;
+		return scaleFinal;
 	}
 }

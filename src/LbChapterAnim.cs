@@ -282,7 +282,7 @@ public class LbChapterAnim : MeScriptBase
 				// GUI.
 				if (anButton.methodToInvoke != string.Empty)
 				{
-					anButton.scriptWithMethodToInvoke = mainGUI as MonoBehaviour;
+					anButton.scriptWithMethodToInvoke = mainGUI;
 				}
 			}
 		}
