@@ -342,7 +342,7 @@ public class ExplodeAndReformControl {
 		// Unclamped: past lifeTime, percent exceeds 1 and the easing is fed values outside 0..1.
 		float percent = timeSinceStart/lifeTime;
 		
-		float qandraticPercentForWholeTime = MeEasing.EaseInOut(percent, MeEasingType.Quadratic);
+		float quadraticPercentForWholeTime = MeEasing.EaseInOut(percent, MeEasingType.Quadratic);
 		
 		float colorWeight = 0.0f;
 		
@@ -385,9 +385,9 @@ public class ExplodeAndReformControl {
 			
 			// Dividing by the tile's own travel share makes tiles with a small share reach their
 			// target sooner, then hold there once clamped at 1.
-			travelPercent = Mathf.Clamp(qandraticPercentForWholeTime/explosionUnits[unitI].targetPercentTravelTime, 0f, 1f);
+			travelPercent = Mathf.Clamp(quadraticPercentForWholeTime/explosionUnits[unitI].targetPercentTravelTime, 0f, 1f);
 			
-			Vector3 botRightPos = Vector3.Lerp(explosionUnits[unitI].startBotRightDeltaPos, explosionUnits[unitI].targetBotRightDeltaPos, qandraticPercentForWholeTime);
+			Vector3 botRightPos = Vector3.Lerp(explosionUnits[unitI].startBotRightDeltaPos, explosionUnits[unitI].targetBotRightDeltaPos, quadraticPercentForWholeTime);
 			
 			if (explosionUnits[unitI].playAnimationMode == 0) {
 				travelPercent = MeEasing.EaseInOut(travelPercent, MeEasingType.Quadratic);

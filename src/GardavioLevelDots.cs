@@ -227,7 +227,7 @@ public class GardavioLevelDots : MonoBehaviour {
 		ComputeActualSizes();
 
 		int vertCount = 4 * numDotsToShow;
-		int tiCount   = 6 * numDotsToShow;
+		int triCount  = 6 * numDotsToShow;
 
 		theDots = new OneDot[numDotsToShow];
 
@@ -243,8 +243,8 @@ public class GardavioLevelDots : MonoBehaviour {
 			colors = new Color32[vertCount];
 		}
 
-		if(tris == null || tris.Length != tiCount) {
-			tris  = new int[6 * numDotsToShow];
+		if(tris == null || tris.Length != triCount) {
+			tris  = new int[triCount];
 		}
 
 		float dotXCenter = 0;
@@ -354,9 +354,9 @@ public class GardavioLevelDots : MonoBehaviour {
 
 	// TL, TR, BL, BR
 	public void SetDotUVs(int index) {
-		float topFrequencyV = 1.0f;
+		float maxU = 1.0f;
 		if(maskTextureIncludesShine) {
-			topFrequencyV = 0.5f;
+			maxU = 0.5f;
 		}
 		float dotV = 0.0f;
 		float shineV = 0.0f;
@@ -372,7 +372,7 @@ public class GardavioLevelDots : MonoBehaviour {
 		
 		// U spans the full texture width, or only the left half when the mask texture also holds a
 		// shine area.
-		float topU = topFrequencyV;
+		float topU = maxU;
 		float botU = 0.0f;
 		int v = index * 4;
 		uvs[v  ] = new Vector2(botU, dotV);

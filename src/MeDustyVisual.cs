@@ -91,10 +91,10 @@ public class MePointInsideCircle {
 		
 		// Each phase is at least 0.5 s and the speed at least 0.1. This keeps the divisions in
 		// CalculateAlpha and CalculateWidth away from zero.
-		myMoveInwardTime = Mathf.Max(pointMoveInwardTime, (float) 0.5);
-		myMoveOutwardTime = Mathf.Max(pointMoveOutwardTime, (float) 0.5);
-		mySleepTime = Mathf.Max(pointSleepTime, (float) 0.5);
-		myOutSpeed = Mathf.Max((float) 0.1, pointOutSpeed);
+		myMoveInwardTime = Mathf.Max(pointMoveInwardTime, 0.5f);
+		myMoveOutwardTime = Mathf.Max(pointMoveOutwardTime, 0.5f);
+		mySleepTime = Mathf.Max(pointSleepTime, 0.5f);
+		myOutSpeed = Mathf.Max(0.1f, pointOutSpeed);
 
 
 		myMaxLife = myMoveInwardTime + myMoveOutwardTime;
@@ -105,7 +105,7 @@ public class MePointInsideCircle {
 
 		// The start is staggered by a random negative offset so particles don't all wake together.
 		// Every particle starts asleep for at least 0.2 s.
-		activityTime = Random.Range( -(mySleepTime+myMoveInwardTime+myMoveOutwardTime), (float)-0.2);
+		activityTime = Random.Range( -(mySleepTime+myMoveInwardTime+myMoveOutwardTime), -0.2f);
 
 		PickRandomPos( circleRadius );
 		PickRandomColor( curColor, curColorAlternate );
@@ -148,11 +148,11 @@ public class MePointInsideCircle {
 		} else if( activityTime > 0 &&
 				 activityTime < myMoveInwardTime ) {
 
-			float calcTime = (float)(activityTime/myMoveInwardTime);
+			float calcTime = activityTime/myMoveInwardTime;
 			myWidth = Mathf.Lerp(myCurModifiedBaseWidth/2f, myCurModifiedBaseWidth, calcTime);
 
 		} else if( activityTime > myMoveInwardTime ) {
-			float calcTime = (float)(activityTime - myMoveInwardTime)/myMoveOutwardTime;
+			float calcTime = (activityTime - myMoveInwardTime)/myMoveOutwardTime;
 			myWidth = Mathf.Lerp(myCurModifiedBaseWidth, myCurModifiedBaseWidth*myGrowthRate, calcTime);
 		} else {
 			//UNDEFINED!
@@ -369,11 +369,11 @@ public class MeCirclesBlendShape {
 	public void SetupShapes() {
 
 		screenSizeCurrent = Random.Range( screenSizeMin, screenSizeMax);
-		float circle = screenSizeCurrent/2f;
+		float circleRadius = screenSizeCurrent/2f;
 
 		// The angle is a random multiple of the full-turn constant, from 0 to 36 times.
 		targetRotation = Random.Range(0f,36f)*MeUtils.TWOPI;
-		MeUtils.CalcPointOnCircle(ref targetCurrent, targetRotation, circle);
+		MeUtils.CalcPointOnCircle(ref targetCurrent, targetRotation, circleRadius);
 
 		insidePointsWidths = new float[numPointsInsideCircle];
 		insidePointsCircles = new MePointInsideCircle[numPointsInsideCircle];
@@ -391,7 +391,7 @@ public class MeCirclesBlendShape {
 			float initWidthModifier = useVariableWidth ? 3.0f : 1.0f;
 
 			insidePointsCircles[i] = new MePointInsideCircle();
-			insidePointsCircles[i].ResetPointValues( circle, roundWidth, roundSleep, roundMoveIn,
+			insidePointsCircles[i].ResetPointValues( circleRadius, roundWidth, roundSleep, roundMoveIn,
 													roundMoveOut, roundMoveOutSpeed,
 													colorCurrent, colorCurrentAlternate, chanceForAltColor,
 													curIntensity, particleGrowthRate, initWidthModifier);
@@ -462,16 +462,16 @@ public class MeCirclesBlendShape {
 		ComputeCurrentColor();
 
 		targetRotation -= (clampedTimeDelta/6f)*MeUtils.TWOPI;
-		float circle2 = screenSizeCurrent/8f;
+		float rotationRadius = screenSizeCurrent/8f;
 
-		MeUtils.CalcPointOnCircle(ref targetCurrent, targetRotation, circle2);
+		MeUtils.CalcPointOnCircle(ref targetCurrent, targetRotation, rotationRadius);
 
-		float circle1 = screenSizeCurrent/2f;
+		float pointsRadius = screenSizeCurrent/2f;
 
 		//for each inside point
 		for( int i=0; i < numPointsInsideCircle; i++) {
 
-			insidePointsCircles[i].UpdatePoint( targetCurrent, clampedTimeDelta, circle1, colorCurrent,
+			insidePointsCircles[i].UpdatePoint( targetCurrent, clampedTimeDelta, pointsRadius, colorCurrent,
 												colorCurrentAlternate, widthMultiplier );
 
 			insidePointsPoints[i] = insidePointsCircles[i].currentPos;
@@ -486,8 +486,8 @@ public class MeCirclesBlendShape {
 			insidePointsWidths[i] = insidePointsCircles[i].myWidth;
 		}
 
-		Vector3 vec = new Vector3(Screen.width/2f, Screen.height/2f, 0);
-		myTransform.transform.position = vec;
+		Vector3 screenCenter = new Vector3(Screen.width/2f, Screen.height/2f, 0);
+		myTransform.transform.position = screenCenter;
 		// Rotates the drawn points by 10 degrees per second around the screen centre.
 		myTransform.transform.Rotate(0,0,-10f*clampedTimeDelta);
 

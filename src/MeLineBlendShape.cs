@@ -98,7 +98,7 @@ public void RestartLine(String lineName) {
 	myTransform = new GameObject(); //we want this line tied to another coordinate system with no rotation or scaling, so we only affect translation
 		
 	//generate centerStart
-	int size = (int)UnityEngine.Random.Range(screenSizeMin,screenSizeMax);
+	int size = UnityEngine.Random.Range(screenSizeMin,screenSizeMax);
 	// Centres a square of the random size on screen, e.g. width 1024 and size 200 give x = 412.
 	float x = (Screen.width -size)/2;
 	float y = (Screen.height-size)/2;
@@ -195,7 +195,7 @@ public void MakeRandomShape(ref Vector2[] points, ref Vector2 center, ref int si
 	//generate center
 	if(!firstShape) {
 		//generate screenSize
-		size = (int)UnityEngine.Random.Range(screenSizeMin,screenSizeMax);
+		size = UnityEngine.Random.Range(screenSizeMin,screenSizeMax);
 		// Keeps a 35 pixel margin on each side, so this needs the screen to be wider and taller
 		// than size + 70.
 		center.x = UnityEngine.Random.Range(35f,((float)Screen.width -size-35f));
@@ -222,7 +222,7 @@ public void MakeRandomShape(ref Vector2[] points, ref Vector2 center, ref int si
 		}
 	} else if(shapeCycle == 1) {
 		shapeCycle = 0;
-		float fullAngle = 2.0f*Mathf.PI;
+		float fullAngle = MeUtils.TWOPI;
 		float startAngle = UnityEngine.Random.Range(0f,fullAngle); 
 		
 		for(int i=0; i<currentNumPoints; i++) {

@@ -230,7 +230,7 @@ public class MeMenuBackgroundAnim1 : MeVisualBase {
     
     protected override void SetPaused(bool newValue)
     {
-        bool valueChanging = isPaused;
+        bool wasPaused = isPaused;
         base.SetPaused(newValue);
 
         if (!isActive || !MeditationManager.GetInstance().IsCurrentlyMainMenu())
@@ -242,7 +242,7 @@ public class MeMenuBackgroundAnim1 : MeVisualBase {
 
         // When pausing, the camera is moved to the offscreen texture so the visible accumulated
         // image stays frozen. The retarget only happens when the paused state actually changes.
-        if (accumulateInTexture && isActive && valueChanging != isPaused && theCam != null)
+        if (accumulateInTexture && isActive && wasPaused != isPaused && theCam != null)
         {
             if (isPaused)
                 theCam.targetTexture = renderTextureOffscreen;
@@ -254,9 +254,9 @@ public class MeMenuBackgroundAnim1 : MeVisualBase {
     
 	private void Start()
 	{
-		MeMenuBackgroundAnimShape[] tempArray = MeUtils.FindFirstChildComponents<MeMenuBackgroundAnimShape>(this.gameObject);
+		MeMenuBackgroundAnimShape[] childShapes = MeUtils.FindFirstChildComponents<MeMenuBackgroundAnimShape>(this.gameObject);
 		animShapes = new List<MeMenuBackgroundAnimShape>();
-		foreach(MeMenuBackgroundAnimShape shape in tempArray)
+		foreach(MeMenuBackgroundAnimShape shape in childShapes)
 		{
 			animShapes.Add(shape);
 		}
@@ -856,34 +856,34 @@ public class MeMenuBackgroundAnimShape : MonoBehaviour {
 		float timePerColor = this.colorLoopTime / (colors.Length+1);
         // A particle's colour is only picked at respawn (see UpdatePoint), so a colour change
         // takes effect gradually.
-        int colorIndex1 = (int)((curTime % this.colorLoopTime) / timePerColor);
-        colorIndex1 = colorIndex1 % colors.Length;
+        int colorIndex = (int)((curTime % this.colorLoopTime) / timePerColor);
+        colorIndex = colorIndex % colors.Length;
 
-        this.colorCurrent = this.colors[colorIndex1];
-        this.colorCurrentAlternate = this.alternateColors[colorIndex1];
+        this.colorCurrent = this.colors[colorIndex];
+        this.colorCurrentAlternate = this.alternateColors[colorIndex];
 		
 		if (!this.useVariableWidth)
 		{
 			this.widthMultiplier = 1f;
 		}
-		else if(colorIndex1 == 0)
+		else if(colorIndex == 0)
 		{
 			this.widthMultiplier = 2f;
             // The first and last colours use fixed multipliers. Middle colours pick a new random
             // multiplier only once, when their index is first reached, so it does not change on
             // every frame.
-            lastColorIndexWidthChange = colorIndex1;
+            lastColorIndexWidthChange = colorIndex;
 		}
-		else if (colorIndex1 >= colors.Length - 1)
+		else if (colorIndex >= colors.Length - 1)
 		{
 			this.widthMultiplier = 4.75f;
-            lastColorIndexWidthChange = colorIndex1;
+            lastColorIndexWidthChange = colorIndex;
 		}
 		else
 		{
-            if (lastColorIndexWidthChange != colorIndex1)
+            if (lastColorIndexWidthChange != colorIndex)
             {
-                lastColorIndexWidthChange = colorIndex1; 
+                lastColorIndexWidthChange = colorIndex; 
                 this.widthMultiplier = UnityEngine.Random.Range(1f, 1.7f);
             }
 		}
@@ -908,11 +908,11 @@ public class MeMenuBackgroundAnimShape : MonoBehaviour {
 		
         // Faster spinning slows particle time down, to 15% of normal at a spin of about 0.83 or
         // more per step. It also widens the points by half the spin.
-        float shrinkningValue = Mathf.Lerp(1f, 0.15f, Mathf.Clamp(rotationDelta * 1.2f, 0f, 1f));
+        float shrinkingValue = Mathf.Lerp(1f, 0.15f, Mathf.Clamp(rotationDelta * 1.2f, 0f, 1f));
 
         for (int i = 0; i < numPointsInsideCircle; i++)
 		{
-            insidePointsCircles[i].UpdatePoint(this.targetCurrent, clampedTimeDelta * shrinkningValue, 
+            insidePointsCircles[i].UpdatePoint(this.targetCurrent, clampedTimeDelta * shrinkingValue, 
                 radius, this.colorCurrent, this.colorCurrentAlternate, widthMultiplier);
             insidePointsPoints[i] = insidePointsCircles[i].currentPos;
             // A sleeping particle takes on its new colour in the draw buffer. Awake particles keep

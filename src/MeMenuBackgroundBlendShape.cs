@@ -181,11 +181,11 @@ public class MeMenuBackgroundBlendShape {
 	public void SetupShapes() {
 		screenSizeCurrent = UnityEngine.Random.Range( screenSizeMin, screenSizeMax );
 		
-		float curredRad = screenSizeCurrent/2f;
+		float circleRadius = screenSizeCurrent/2f;
 		
 		// Random.Range with a float bound gives any value from 0 to 36 turns, not a whole number.
 		targetRotation = UnityEngine.Random.Range( 0f, 36 ) * MeUtils.TWOPI;
-		MeUtils.CalcPointOnCircle( ref targetCurrent, targetRotation, curredRad );
+		MeUtils.CalcPointOnCircle( ref targetCurrent, targetRotation, circleRadius );
 		
 		insidePointsWidths = new float[numPointsInsideCircle];
 		insidePointsCircles = new MeMenuBackgroundPointsInsideCircle[numPointsInsideCircle];
@@ -202,7 +202,7 @@ public class MeMenuBackgroundBlendShape {
 			// first respawn applies the colour-based multiplier.
 			float startingWidthModifier = ( useVariableWidth ) ? 3f : 1f;
 			insidePointsCircles[nI] = new MeMenuBackgroundPointsInsideCircle();
-			insidePointsCircles[nI].ResetPointValues( curredRad, curWidth, curSleepTime, curMoveInTime, curMoveOutTime, curOutSpeed, colorCurrent, colorCurrentAlternate, chanceForAltColor, curIntensity, particleGrowthRate, startingWidthModifier );
+			insidePointsCircles[nI].ResetPointValues( circleRadius, curWidth, curSleepTime, curMoveInTime, curMoveOutTime, curOutSpeed, colorCurrent, colorCurrentAlternate, chanceForAltColor, curIntensity, particleGrowthRate, startingWidthModifier );
 			
 			insidePointsWidths[nI] = curWidth;
 		}
@@ -263,10 +263,10 @@ public class MeMenuBackgroundBlendShape {
 		// Controlled rotation and rotation update
 		
 		targetRotation -= ( clampedTimeDelta / 6 ) * MeUtils.TWOPI;
-		float curredRad = screenSizeCurrent/8f;
-		MeUtils.CalcPointOnCircle( ref targetCurrent, targetRotation, curredRad );
+		float rotationRadius = screenSizeCurrent/8f;
+		MeUtils.CalcPointOnCircle( ref targetCurrent, targetRotation, rotationRadius );
 		
-		float curredRadPoints = screenSizeCurrent/2f;
+		float pointsRadius = screenSizeCurrent/2f;
 		
 		float absRota = Mathf.Abs( newRotation );
 		float indivWidthM = 1f + ( absRota * 0.5f );
@@ -275,7 +275,7 @@ public class MeMenuBackgroundBlendShape {
 		float speedMod = Mathf.Lerp( 1f, 0.15f, Mathf.Clamp( absRota * 1.2f, 0f, 1f ) );
 
 		for( int nI = 0; nI < numPointsInsideCircle; ++nI ) {
-			insidePointsCircles[nI].UpdatePoint( targetCurrent, clampedTimeDelta*speedMod, curredRadPoints, colorCurrent, colorCurrentAlternate, widthMultiplier );
+			insidePointsCircles[nI].UpdatePoint( targetCurrent, clampedTimeDelta*speedMod, pointsRadius, colorCurrent, colorCurrentAlternate, widthMultiplier );
 			insidePointsPoints[nI] = insidePointsCircles[nI].currentPos;
 			
 			// Colour is only taken while asleep so a visible particle never switches colour
@@ -295,8 +295,8 @@ public class MeMenuBackgroundBlendShape {
 		myTransform.transform.position = tempPos;
 		myTransform.transform.Rotate( 0f, 0f, newRotation );
 		
-		Vector.SetWidths( (VectorLine)theInsidePoints, insidePointsWidths );
-		Vector.SetColors( (VectorLine)theInsidePoints, insidePointsColors );
+		Vector.SetWidths( theInsidePoints, insidePointsWidths );
+		Vector.SetColors( theInsidePoints, insidePointsColors );
 		Vector.DrawPoints( theInsidePoints, myTransform.transform );
 	}
 }

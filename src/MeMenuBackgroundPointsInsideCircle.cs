@@ -53,9 +53,9 @@ public class MeMenuBackgroundPointsInsideCircle {
 	
 	public void PickRandomPos( float circleRadius ) {
 		float angle = UnityEngine.Random.Range( 0f, 1f ) * MeUtils.TWOPI;
-		Vector2 temp;
-		temp = new Vector2();
-		MeUtils.CalcPointOnCircle( ref temp, angle, circleRadius );
+		Vector2 ringPoint;
+		ringPoint = new Vector2();
+		MeUtils.CalcPointOnCircle( ref ringPoint, angle, circleRadius );
 		
 		// At high intensity particles spawn near the centre, a tenth of the radius out, and head
 		// straight outward with no offset.
@@ -63,8 +63,8 @@ public class MeMenuBackgroundPointsInsideCircle {
 			// For high intensity, we're going to make the center of the ring generate all these at the zero point
 			MeUtils.CalcPointOnCircle( ref spawnPoint, angle, circleRadius/10f );
 		} else {
-			spawnPoint.x = temp.x;
-			spawnPoint.y = temp.y;
+			spawnPoint.x = ringPoint.x;
+			spawnPoint.y = ringPoint.y;
 		}
 		
 		if( myIntensity == MeVisualBase.meIntensity.HIGH ) {
@@ -78,7 +78,7 @@ public class MeMenuBackgroundPointsInsideCircle {
 		
 		// Velocity points from the offset toward the ring point, scaled by speed; e.g. ring point
 		// (50,0), offset (0,0), speed 3 gives (150,0) per second.
-		currentOutVel = ( temp - targetOffset ) * myOutSpeed;
+		currentOutVel = ( ringPoint - targetOffset ) * myOutSpeed;
 		
 		// A particle born mid-life is advanced along its path so the first frame already shows a
 		// spread.
